@@ -189,7 +189,7 @@ public class Boss3_AI : Enemy
     {
         float damage = UnityEngine.Random.Range(damageMin, damageMax);
 
-        Fireball fireball = _rocksPool.GetObject(transform.position.x + 1.5f * direction, _renderer.bounds.center.y).GetComponent<Fireball>();
+        Fireball_2 fireball = _rocksPool.GetObject(transform.position.x + 1.5f * direction, _renderer.bounds.center.y).GetComponent<Fireball_2>();
         fireball.isEnemy = true;
         fireball.damage = damage;
         fireball.SetDirection(new Vector2(direction, 0));

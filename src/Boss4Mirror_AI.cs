@@ -65,7 +65,7 @@ public class Boss4Mirror_AI : Enemy
 
             _audioSource.PlayOneShot(AttackSound);
 
-            Fireball fireball = pool.GetObject(transform.position.x, _renderer.bounds.center.y).GetComponent<Fireball>();
+            Fireball_2 fireball = pool.GetObject(transform.position.x, _renderer.bounds.center.y).GetComponent<Fireball_2>();
             fireball.isEnemy = true;
             fireball.damage = damage;
             fireball.SetDirection(dir);

@@ -100,7 +100,7 @@ public class Bug : EnemyAI
                         Vector2 dir = _character.center - _renderer.bounds.center;
                         dir.Normalize();
 
-                        Fireball fireball = acidPool.GetObject(transform.position.x + direction * 1.02f, _renderer.bounds.center.y - 0.35f).GetComponent<Fireball>();
+                        Fireball_2 fireball = acidPool.GetObject(transform.position.x + direction * 1.02f, _renderer.bounds.center.y - 0.35f).GetComponent<Fireball_2>();
                         fireball.isEnemy = true;
                         fireball.damage = damage;
                         fireball.SetDirection(dir);

@@ -154,13 +154,13 @@ public class ShadowAI : EnemyAI {
 			
 			GameObjectsPool fireballPool = GameObject.Find("FireballPool").GetComponent<GameObjectsPool>();
 			float dmg = Random.Range(damageMin, damageMax);
-			Fireball tmp;
+			Fireball_2 tmp;
 			Vector2 TargetVector = _character.transform.position - _transform.position;
 
 			// Five fireballs at -20, -10, 0, 10 and 20 degrees around the aim line. They are
 			// mirrored by direction so the spread matches the facing.
 			for(int i = -20; i <= 20; i+=10) {
-				tmp = fireballPool.GetObject(transform.position.x + 1.5f * direction, _renderer.bounds.center.y).GetComponent<Fireball>();
+				tmp = fireballPool.GetObject(transform.position.x + 1.5f * direction, _renderer.bounds.center.y).GetComponent<Fireball_2>();
 				tmp.isEnemy = true;
 				tmp.damage = dmg;
 				tmp.SetDirection(RotateVector(TargetVector, direction * i));

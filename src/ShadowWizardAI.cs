@@ -102,7 +102,7 @@ public class ShadowWizardAI : EnemyAI {
 			TargetVector.Normalize();
 			// The fireball spawns 1.5 units in front, but it is aimed from the sprite centre at
 			// the player's centre.
-			Fireball snar = fireballPool.GetObject(transform.position.x + 1.5f * direction, _renderer.bounds.center.y).GetComponent<Fireball>();
+			Fireball_2 snar = fireballPool.GetObject(transform.position.x + 1.5f * direction, _renderer.bounds.center.y).GetComponent<Fireball_2>();
 			snar.isEnemy = true;
 			snar.damage = dmg;
 			snar.SetDirection(TargetVector);

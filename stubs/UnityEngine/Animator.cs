@@ -1,0 +1,227 @@
+// Stands in for the Unity engine's Animator: int and bool parameters, speed, enabled, feetPivotActive,
+// playback mode. There are no clips to play; instead the host gives an animator clip events of the
+// form "when the int parameter P becomes V (or when the animator is enabled), after T seconds of its
+// own time (× speed; paused while disabled, in playback mode or at speed 0), call method M on its
+// object's scripts", standing in for the animation events of the clips the scenes would hold.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        // One clip event as the host describes it; Parameter null means "when the animator is enabled".
+        [Serializable]
+        internal class ClipEvent
+        {
+            public string Parameter;
+            public int Value;
+            public float Seconds;
+            public string Method;
+        }
+
+        // A clip event under way: seconds of the animator's own time left before it fires.
+        private class Timer
+        {
+            public ClipEvent Event;
+            public float Left;
+        }
+
+        // Slack for float sums of frame times, so "after 1 s" fires on the 60th frame.
+        private const float Epsilon = 1e-5f;
+
+        // The animators that were live and enabled at the last Tick; one missing from it is entering.
+        private static HashSet<Animator> s_Running = new HashSet<Animator>();
+
+        [SerializeField] private float m_Speed = 1f;
+        [SerializeField] private float m_FeetPivotActive;
+        [SerializeField] private List<ClipEvent> m_ClipEvents = new List<ClipEvent>();
+
+        // Parameters live in the controller, not in the component, so copies start from the defaults.
+        [NonSerialized] private Dictionary<string, int> m_Ints;
+        [NonSerialized] private Dictionary<string, bool> m_Bools;
+        [NonSerialized] private List<Timer> m_Timers;
+        [NonSerialized] private bool m_Playback;
+
+        public float speed { get { return m_Speed; } set { m_Speed = value; } }
+        public float feetPivotActive { get { return m_FeetPivotActive; } set { m_FeetPivotActive = value; } }
+
+        private Dictionary<string, int> Ints
+        {
+            get { if (m_Ints == null) m_Ints = new Dictionary<string, int>(); return m_Ints; }
+        }
+
+        private Dictionary<string, bool> Bools
+        {
+            get { if (m_Bools == null) m_Bools = new Dictionary<string, bool>(); return m_Bools; }
+        }
+
+        private List<Timer> Timers
+        {
+            get { if (m_Timers == null) m_Timers = new List<Timer>(); return m_Timers; }
+        }
+
+        private List<ClipEvent> ClipEvents
+        {
+            get { if (m_ClipEvents == null) m_ClipEvents = new List<ClipEvent>(); return m_ClipEvents; }
+        }
+
+        // The host's way to give this animator a clip: when the int parameter becomes value (or, with
+        // parameter null, when the animator is enabled), after seconds call method on the object's scripts.
+        public void AddClipEvent(string parameter, int value, float seconds, string method)
+        {
+            ClipEvent clip = new ClipEvent();
+            clip.Parameter = parameter;
+            clip.Value = value;
+            clip.Seconds = seconds;
+            clip.Method = method;
+            ClipEvents.Add(clip);
+        }
+
+        public void SetInteger(string name, int value)
+        {
+            // Every int parameter starts at 0; setting the value it already has changes nothing.
+            if (GetInteger(name) == value)
+            {
+                return;
+            }
+            Ints[name] = value;
+
+            // The state the old value chose is left: its pending events are dropped.
+            Timers.RemoveAll(t => t.Event.Parameter == name);
+            foreach (ClipEvent clip in ClipEvents)
+            {
+                if (clip.Parameter == name && clip.Value == value)
+                {
+                    Timer timer = new Timer();
+                    timer.Event = clip;
+                    timer.Left = clip.Seconds;
+                    Timers.Add(timer);
+                }
+            }
+        }
+
+        public int GetInteger(string name)
+        {
+            int value;
+            return Ints.TryGetValue(name, out value) ? value : 0;
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            Bools[name] = value;
+        }
+
+        public bool GetBool(string name)
+        {
+            bool value;
+            return Bools.TryGetValue(name, out value) && value;
+        }
+
+        // Playback mode holds the clips where they are until StopPlayback.
+        public void StartPlayback()
+        {
+            m_Playback = true;
+        }
+
+        public void StopPlayback()
+        {
+            m_Playback = false;
+        }
+
+        private bool IsRunning()
+        {
+            return this != null && enabled && gameObject.activeInHierarchy;
+        }
+
+        // The animator has just become enabled (or its object active): the on-enable clips start over.
+        private void Entered()
+        {
+            Timers.RemoveAll(t => t.Event.Parameter == null);
+            foreach (ClipEvent clip in ClipEvents)
+            {
+                if (clip.Parameter == null)
+                {
+                    Timer timer = new Timer();
+                    timer.Event = clip;
+                    timer.Left = clip.Seconds;
+                    Timers.Add(timer);
+                }
+            }
+        }
+
+        // Advances this animator's timers by its own time and fires those that run out, in order.
+        private void Advance()
+        {
+            if (m_Playback || m_Timers == null || m_Timers.Count == 0)
+            {
+                return;
+            }
+            float step = Time.deltaTime * m_Speed;
+            if (step <= 0f)
+            {
+                return;
+            }
+            foreach (Timer timer in m_Timers)
+            {
+                timer.Left -= step;
+            }
+            while (IsRunning())
+            {
+                Timer due = null;
+                foreach (Timer timer in m_Timers)
+                {
+                    if (timer.Left <= Epsilon && (due == null || timer.Left < due.Left))
+                    {
+                        due = timer;
+                    }
+                }
+                if (due == null)
+                {
+                    break;
+                }
+                m_Timers.Remove(due);
+                Host.SendToScripts(gameObject, due.Event.Method, null);
+            }
+        }
+
+        // Called by the host once a frame after Update: every live, enabled animator's clip events move
+        // on by Time.deltaTime × speed (not in playback mode), and those that run out are called.
+        internal static void Tick()
+        {
+            List<Animator> running = new List<Animator>();
+            foreach (Animator animator in Host.Live<Animator>())
+            {
+                if (animator != null && animator.enabled)
+                {
+                    running.Add(animator);
+                }
+            }
+            foreach (Animator animator in running)
+            {
+                if (!s_Running.Contains(animator) && animator.IsRunning())
+                {
+                    animator.Entered();
+                }
+            }
+            foreach (Animator animator in running)
+            {
+                if (animator.IsRunning())
+                {
+                    animator.Advance();
+                }
+            }
+
+            // What is running now, after the events (which may switch animators off), is the
+            // reference for the next frame.
+            s_Running.Clear();
+            foreach (Animator animator in running)
+            {
+                if (animator.IsRunning())
+                {
+                    s_Running.Add(animator);
+                }
+            }
+        }
+    }
+}
