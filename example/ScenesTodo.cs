@@ -1,8 +1,6 @@
 // Placeholders until each scene's own file exists; each owner deletes its line here.
 public static partial class Scenes
 {
-    private static void MainMenu() { }
-    private static void CreditsScene() { }
     private static void EnemiesScene(int index) { }
     private static void DisableInvulScene(int index) { }
     private static void TownScene(int index) { }
