@@ -274,10 +274,15 @@ namespace UnityEngine
         /// <summary>An active object by name, or by a path of names ("A/B"; "/A/B" from a root).</summary>
         public static GameObject Find(string name)
         {
+            return Find(name, true);
+        }
+
+        internal static GameObject Find(string name, bool activeOnly)
+        {
             string[] parts = name.TrimStart('/').Split('/');
             foreach (GameObject go in Host.SceneObjects())
             {
-                if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) continue;
+                if ((activeOnly && !go.activeInHierarchy) || go.name != parts[parts.Length - 1]) continue;
                 Transform t = go.transform;
                 bool match = true;
                 for (int i = parts.Length - 2; i >= 0 && match; i--)

@@ -198,16 +198,7 @@ namespace UnityEngine
         /// <summary>A scene object by name or path ("A/B"), inactive ones too.</summary>
         public static GameObject Find(string path)
         {
-            string[] parts = path.Split('/');
-            foreach (GameObject go in objects)
-                if (go.transform.parent == null && go.name == parts[0])
-                {
-                    Transform t = parts.Length == 1 ? go.transform : go.transform.Find(path.Substring(parts[0].Length + 1));
-                    if (t != null) return t.gameObject;
-                }
-            foreach (GameObject go in objects)
-                if (go.name == path) return go;
-            return null;
+            return GameObject.Find(path, false);
         }
 
         /// <summary>An Inspector edit was made to the component: its OnValidate runs.</summary>
