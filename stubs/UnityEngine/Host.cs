@@ -169,12 +169,14 @@ namespace UnityEngine
         /// <summary>A finger down on an object: its pointer-down handlers, or its nearest parent's.</summary>
         public static void PointerDown(GameObject go)
         {
+            StartPending();
             IPointerDownHandler handler = Handler<IPointerDownHandler>(go);
             if (handler != null) handler.OnPointerDown(Press(go));
         }
 
         public static void PointerUp(GameObject go)
         {
+            StartPending();
             IPointerUpHandler handler = Handler<IPointerUpHandler>(go);
             if (handler != null) handler.OnPointerUp(Press(go));
         }
@@ -189,6 +191,7 @@ namespace UnityEngine
         /// <summary>A tap on a UI button: its onClick runs when the button is active and interactable.</summary>
         public static bool Click(GameObject go)
         {
+            StartPending();
             UI.Button button = go == null ? null : go.GetComponent<UI.Button>();
             if (button == null || !button.isActiveAndEnabled || !button.interactable) return false;
             button.onClick.Invoke();
@@ -235,7 +238,7 @@ namespace UnityEngine
             }
             pendingKeys.Clear();
 
-            foreach (MonoBehaviour m in Live<MonoBehaviour>()) EnsureStarted(m);
+            StartPending();
             Run("FixedUpdate");
             Resume(c => c.waitingOn is WaitForFixedUpdate);
             Physics2D.Simulate();
@@ -265,6 +268,12 @@ namespace UnityEngine
                 EnsureStarted(m);
                 Call(m, message, null);
             }
+        }
+
+        /// <summary>Start runs before anything of a frame, input events too.</summary>
+        private static void StartPending()
+        {
+            foreach (MonoBehaviour m in Live<MonoBehaviour>()) EnsureStarted(m);
         }
 
         private static void EnsureStarted(MonoBehaviour m)
