@@ -48,7 +48,7 @@ public static class Program
                 Host.KeyUp(rest);
                 break;
             case "touch":
-                GameObject button = GameObject.Find("Touch Controlls/" + words[1]);
+                GameObject button = GameObject.Find("Touch Controlls/" + words[1]) ?? GameObject.Find(words[1]);
                 if (button == null) output.WriteLine("no touch button " + words[1]);
                 else if (words.Length > 2 && words[2] == "up") Host.PointerUp(button);
                 else Host.PointerDown(button);

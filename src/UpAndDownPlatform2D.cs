@@ -73,9 +73,9 @@ public class UpAndDownPlatform2D : Platform2D
         audioSource.clip = MovingSound;
         audioSource.Play();
 
-        // Nudges 0.1 units in the new travel direction so the platform leaves the 0.1 snap window
-        // and isn't caught by the same stop again.
-        myTransform.Translate(new Vector3(0, 0.1f*x, 0));
+        // Nudges just over 0.1 units in the new travel direction so the platform leaves the 0.1 snap
+        // window (0.1 itself lands inside it by float rounding) and isn't caught by the same stop again.
+        myTransform.Translate(new Vector3(0, 0.11f*x, 0));
         delayActive = false;
     }
 
