@@ -11,8 +11,9 @@ public static partial class Scenes
     {
         LevelRig(index, 112);
         Add<SlowMo>(Obj("SlowMo"));
-        Torch("Torch", 5);
-        Add<SetParticleSystemOrder>(Add<ParticleSystem>(Obj("Sparks", GameObject.Find("Torch").transform)).gameObject, s => s.Order = 3);
+        GameObject sparks = Obj("Sparks", Torch("Torch", 5).transform);
+        Add<ParticleSystem>(sparks);
+        Add<SetParticleSystemOrder>(sparks, s => s.Order = 3);
 
         GameObject hidden = Trigger("HiddenThorns", 8, 0.5f, 2, 1);
         Add<AudioSource>(hidden).playOnAwake = false;
@@ -110,12 +111,13 @@ public static partial class Scenes
         return go;
     }
 
-    private static void Torch(string name, float x)
+    private static GameObject Torch(string name, float x)
     {
         SpriteRenderer light = Sprite(Obj(name, null, x, 2.5f));
         light.color = new Color(1, 1, 1, 0.35f);
         light.materials = new[] { new Material("ItemsLit") };
         Add<FlameLight>(light.gameObject);
+        return light.gameObject;
     }
 
     private static void FlameJet(float x, Flametrap.EControl control, Action<Flametrap> init = null)

@@ -21,33 +21,24 @@ public class TrapsTests : GameTest
     }
 
     [Fact]
-    public void TrapsHurtAndThornsKill()
-    {
-        Begin();
-        Run("load 4");
-        At("12");
-        Run("frames 2");
-        Assert.Equal(95, Wizard.Health);
-        Run("frames 200");
-        Assert.Equal(90, Wizard.Health);
-        At("94");
-        Run("frames 2");
-        Assert.True(Wizard.isDead);
-    }
-
-    [Fact]
-    public void HiddenThornsHideDelayAfterTheWizardLeaves()
+    public void TrapsShowHurtAndKill()
     {
         Begin();
         Run("load 4");
         At("8");
-        Run("frames 120");
+        Run("frames 2");
         Assert.Equal("ThornsShown", Get<SpriteRenderer>("HiddenThorns").sprite.name);
-        At("10");
+        At("12");
         Run("frames 50");
         Assert.Equal("ThornsShown", Get<SpriteRenderer>("HiddenThorns").sprite.name);
+        Assert.Equal(95, Wizard.Health);
         Run("frames 15");
         Assert.Equal("HiddenThorns", Get<SpriteRenderer>("HiddenThorns").sprite.name);
+        Run("frames 150");
+        Assert.Equal(90, Wizard.Health);
+        At("94");
+        Run("frames 2");
+        Assert.True(Wizard.isDead);
     }
 
     [Fact]
