@@ -9,6 +9,9 @@ using static SceneKit;
 
 public static partial class Scenes
 {
+    /// <summary>Trigger zones (enemy sight ranges) sit on Ignore Raycast; shots on their own layer pass them.</summary>
+    internal const int ZoneLayer = 2, ShotLayer = 10;
+
     public class Rig
     {
         public GameObject Character, Floor, UI, Camera, GameMaster;
@@ -16,6 +19,8 @@ public static partial class Scenes
 
     private static Rig LevelRig(int index, float floorLength)
     {
+        Physics2D.IgnoreLayerCollision(ZoneLayer, ShotLayer);
+        Physics2D.IgnoreLayerCollision(ShotLayer, ShotLayer);
         Rig rig = new Rig();
         rig.GameMaster = Obj("GameMaster");
         Add<GameMaster>(rig.GameMaster, g => g.LevelName = "Stage " + ((index - 2) / 5 + 1) + "-" + ((index - 2) % 5 + 1));
@@ -33,9 +38,7 @@ public static partial class Scenes
             l.BossLootTable = new[] { new LootSystem.Loot { Item = bottle, Chance = 100, YOffset = 0.5f } };
         });
 
-        SoundManager sound = Add<SoundManager>(Obj("SoundManager"));
-        foreach (FieldInfo f in typeof(SoundManager).GetFields())
-            if (f.FieldType == typeof(AudioClip)) f.SetValue(sound, Clip(f.Name));
+        Sounds(Add<SoundManager>(Obj("SoundManager")));
 
         rig.Camera = Obj("Main Camera", null, 2, 1);
         rig.Camera.tag = "MainCamera";
@@ -71,6 +74,15 @@ public static partial class Scenes
         return rig;
     }
 
+    /// <summary>Gives every unset AudioClip (or AudioClip[]) field of the script a placeholder sound.</summary>
+    internal static T Sounds<T>(T script) where T : Component
+    {
+        foreach (FieldInfo f in script.GetType().GetFields())
+            if (f.FieldType == typeof(AudioClip) && f.GetValue(script) == null) f.SetValue(script, Clip(f.Name));
+            else if (f.FieldType == typeof(AudioClip[])) f.SetValue(script, new[] { Clip(f.Name) });
+        return script;
+    }
+
     internal static GameObjectsPool Pool(string name, GameObject prefab, int size, Transform parent = null)
     {
         return Add<GameObjectsPool>(Obj(name, parent), p => { p.GameObjectPrefab = prefab; p.InitialSize = size; });
@@ -80,6 +92,7 @@ public static partial class Scenes
     internal static GameObject Shot<T>(string name) where T : BaseProjectile2D
     {
         GameObject go = Prefab(Obj(name));
+        go.layer = ShotLayer;
         Sprite(go, 0.5f, 0.5f);
         Box(go, 0.5f, 0.5f, true);
         Add<T>(go);

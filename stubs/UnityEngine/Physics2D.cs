@@ -328,6 +328,16 @@ namespace UnityEngine
             return new RaycastHit2D(best, new Vector2(origin.x + dx * bestT, origin.y + dy * bestT), bestT);
         }
 
+        // The layer collision matrix (Project Settings): pairs of layers whose colliders never touch.
+        private static readonly HashSet<int> s_IgnoredLayers = new HashSet<int>();
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
+            if (ignore) s_IgnoredLayers.Add(key);
+            else s_IgnoredLayers.Remove(key);
+        }
+
         /// <summary>A ray from start toward end, no longer than the line.</summary>
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers)
         {
@@ -437,6 +447,9 @@ namespace UnityEngine
                     if (!a.isTrigger && !b.isTrigger)
                         continue;
                     if (ReferenceEquals(a.gameObject, b.gameObject))
+                        continue;
+                    int la = a.gameObject.layer, lb = b.gameObject.layer;
+                    if (s_IgnoredLayers.Contains(Math.Min(la, lb) * 32 + Math.Max(la, lb)))
                         continue;
                     if (Overlap(a, b))
                         overlapping.Add(new Pair(a, b));
