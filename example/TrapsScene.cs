@@ -106,6 +106,7 @@ public static partial class Scenes
     private static GameObject Trigger(string name, float x, float y, float width, float height, Transform parent = null)
     {
         GameObject go = Obj(name, parent, x, y);
+        go.layer = ZoneLayer;
         Sprite(go, width, height);
         Box(go, width, height, true);
         return go;
