@@ -2,5 +2,4 @@
 public static partial class Scenes
 {
     private static void TownScene(int index) { }
-    private static void TrapsScene(int index) { }
 }
