@@ -330,14 +330,15 @@ namespace UnityEngine
 
         private static bool Fillable(Type t)
         {
-            if (t.IsArray) return true;
+            if (t.IsArray || t == typeof(string)) return true;
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return true;
             return t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
-                && t != typeof(string) && (t.IsSerializable || t.FullName == "UnityEngine.GUIStyle");
+                && (t.IsSerializable || t.FullName == "UnityEngine.GUIStyle");
         }
 
         private static object Empty(Type t)
         {
+            if (t == typeof(string)) return "";
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
             return Activator.CreateInstance(t, true);
         }
