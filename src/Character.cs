@@ -178,6 +178,7 @@ public class Character : MonoBehaviour
         states[CharacterAttribute.MaxHealth] += states[CharacterAttribute.MaxHealth] * skills.HealthFactor * skills.HealthSP;
         states[CharacterAttribute.MaxMana] += states[CharacterAttribute.MaxMana] * skills.ManaFactor * skills.ManaSP;
         states[CharacterAttribute.Attack] += states[CharacterAttribute.Attack] * skills.AttackFactor * skills.AttackSP;
+        states[CharacterAttribute.Defence] += states[CharacterAttribute.Defence] * skills.DefenceFactor * skills.DefenceSP;
         states[CharacterAttribute.AttackSpeed] += states[CharacterAttribute.AttackSpeed] * skills.CastSpeedFactor * skills.CastSpeedSP;
         states[CharacterAttribute.CriticalChance] += states[CharacterAttribute.CriticalChance] * skills.CriticalRateFactor * skills.CriticalRateSP;
         states[CharacterAttribute.CriticalPower] += states[CharacterAttribute.CriticalPower] * skills.CriticalPowerFactor * skills.CriticalPowerSP;

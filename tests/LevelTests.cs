@@ -27,9 +27,11 @@ public class LevelTests : GameTest
     public void LevelStartFadesInNamesTheLevelAndSizesTheHudFromSavedStats()
     {
         PlayerPrefs.SetFloat("Health", 30);
+        System.IO.TextWriter stdout = Console.Out;
         System.IO.StringWriter log = new System.IO.StringWriter();
         Console.SetOut(log);
         Level(2, ("EXP", 100), ("Money", 500), ("HealthSP", 10));
+        Console.SetOut(stdout);
         Assert.Contains("Appodeal.show(1)", log.ToString());
         Assert.Contains(Host.GuiLabels, l => l.StartsWith("texture"));
         Run("frames 2");
@@ -195,9 +197,10 @@ public class LevelTests : GameTest
         Assert.Equal(120, Wizard.GetState(CharacterAttribute.MaxHealth), 3);
         Assert.Equal(2, PlayerPrefs.GetInt("HealthSP"));
         Assert.True(Find("UI/LvlUpBtn").activeSelf);
-        Run("click UI/Pause/SkillsMenu/AddMana", "click UI/Pause/SkillsMenu/AddMana", "click UI/Pause/SkillsMenu/AddMana",
+        Run("click UI/Pause/SkillsMenu/AddMana", "click UI/Pause/SkillsMenu/AddDefence", "click UI/Pause/SkillsMenu/AddDefence",
             "click UI/Pause/SkillsMenu/Apply");
         Assert.Equal(0, Wizard.SkillPoints);
+        Assert.Equal(6, Wizard.GetState(CharacterAttribute.Defence), 3);
         Assert.False(Find("UI/LvlUpBtn").activeSelf);
         Run("click UI/Pause/SkillsMenu/Back", "click UI/Pause/Interface/Resume");
         Assert.Equal(1, Time.timeScale);
