@@ -3,7 +3,6 @@ public static partial class Scenes
 {
     private static void MainMenu() { }
     private static void CreditsScene() { }
-    private static void TownScene(int index) { }
     private static void TrapsScene(int index) { }
     private static void BossScene(int index) { }
 }
