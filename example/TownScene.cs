@@ -60,7 +60,7 @@ public static partial class Scenes
         portal.target = Obj("PortalTarget", null, 56, 1).transform;
 
         GameObject subLevelParams = Obj("SubLevelParams");
-        foreach (string flag in new[] { "Param1", "Param2" }) Add<BoolParam>(Obj(flag, subLevelParams.transform));
+        Add<BoolParam>(Obj("FlameParam", subLevelParams.transform));
         Add<ParamBlock44>(Obj("ParamBlock44"), p => p.target = Prefab(subLevelParams));
         Spot<SubLevelDoor>("SubLevelDoor", 42).savedObject = "SubLevelParams(Clone)";
 

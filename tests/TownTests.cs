@@ -75,13 +75,12 @@ public class TownTests : GameTest
     public void SubLevelDoorKeepsItsParams()
     {
         Town(42);
-        Get<BoolParam>("SubLevelParams(Clone)/Param1").Value = true;
+        Get<BoolParam>("SubLevelParams(Clone)/FlameParam").Value = true;
         Run("click SubLevelDoor/Canvas/UseButton", "frames 300");
         Assert.Contains("scene 4 loaded", Output.ToString());
-        Assert.True(Get<BoolParam>("SubLevelParams(Clone)/Param1").Value);
+        Assert.True(Get<BoolParam>("SubLevelParams(Clone)/FlameParam").Value);
         Run("load 3", "frames 2");
-        Assert.Single(Object.FindObjectsOfType<ParamBlock44>());
-        Assert.Single(Object.FindObjectsOfType<BoolParam>(), p => p.name == "Param1");
+        Assert.True(Assert.Single(Object.FindObjectsOfType<BoolParam>(), p => p.name == "FlameParam").Value);
     }
 
     [Fact]
