@@ -22,7 +22,7 @@ public static partial class Scenes
         Pickup<EffectBottle>("EffectBottle", 13, sparkle).EffectPrefab = attack;
         for (int part = 1; part <= 3; part++) Pickup<BossKey>("BossKey" + part, 13 + 2 * part, sparkle).Part = part;
 
-        Store store = Spot<Store>("Store", 24);
+        Store store = Usable<Store>("Store", 24, 2, 2);
         Transform shop = Obj("StoreInterface", store.transform.parent.Find("Canvas")).transform;
         store.Description = Text("Description", shop);
         store.Cost = Text("Cost", shop);
@@ -35,10 +35,7 @@ public static partial class Scenes
         Button("Close", shop, store.OnClose);
         shop.gameObject.SetActive(false);
 
-        SlotMachine slots = Spot<SlotMachine>("SlotMachine", 30);
-        slots.AmbientSound = Clip("ambient", 5);
-        slots.RollBarabanSound = Clip("reels", 1);
-        slots.WinSound = Clip("win", 1);
+        SlotMachine slots = Usable<SlotMachine>("SlotMachine", 30, 2, 2);
         slots.AttackEffectPrefab = attack;
         slots.DefenceEffectPrefab = defence;
         Add<AudioSource>(slots.gameObject, a => { a.clip = slots.AmbientSound; a.loop = a.playOnAwake = true; });
@@ -55,16 +52,16 @@ public static partial class Scenes
         Button("Close", machine, slots.OnClose);
         machine.gameObject.SetActive(false);
 
-        Portal portal = Spot<Portal>("Portal", 36);
+        Portal portal = Usable<Portal>("Portal", 36, 2, 2);
         Add<Animator>(portal.gameObject);
         portal.target = Obj("PortalTarget", null, 56, 1).transform;
 
         GameObject subLevelParams = Obj("SubLevelParams");
         Add<BoolParam>(Obj("FlameParam", subLevelParams.transform));
         Add<ParamBlock44>(Obj("ParamBlock44"), p => p.target = Prefab(subLevelParams));
-        Spot<SubLevelDoor>("SubLevelDoor", 42).savedObject = "SubLevelParams(Clone)";
+        Usable<SubLevelDoor>("SubLevelDoor", 42, 2, 2).savedObject = "SubLevelParams(Clone)";
 
-        BossDoor bossDoor = Spot<BossDoor>("BossDoor", 48);
+        BossDoor bossDoor = Usable<BossDoor>("BossDoor", 48, 2, 2);
         Add<Animator>(bossDoor.gameObject);
         bossDoor.TargetLevel = index + 3;
         bossDoor.UseIcon = UnityEngine.Sprite.Create("UseIcon", 1, 1);
@@ -79,17 +76,6 @@ public static partial class Scenes
         Box(go, 0.5f, 0.5f, true);
         Add<Animator>(go);
         return Add<T>(go, p => { p.myTransform = go.transform; p.Floor = FloorMask; p.PickupAnimation = animation; });
-    }
-
-    /// <summary>A spot the wizard uses by its button: the script's object beside its "Canvas" with the "UseButton".</summary>
-    private static T Spot<T>(string name, float x) where T : Interactable
-    {
-        GameObject root = Obj(name, null, x, 0);
-        GameObject go = Obj(name, root.transform, 0, 1);
-        Sprite(go, 2, 2);
-        Box(go, 2, 2, true);
-        Button("UseButton", Obj("Canvas", root.transform).transform).gameObject.SetActive(false);
-        return Add<T>(go);
     }
 
     /// <summary>A timed effect prefab: its HUD icon with a "Border", doubling one stat.</summary>

@@ -62,13 +62,32 @@ public class TownTests : GameTest
     {
         Town(48, ("Keys", 3));
         Run("click BossDoor/Canvas/UseButton", "frames 2");
-        Assert.False(Get<BossDoor>("BossDoor/BossDoor").IsOpened);
+        Assert.False(Get<BossDoor>("BossDoor/Door").IsOpened);
         Bag.AddBossKey(1, 3);
         Run("click BossDoor/Canvas/UseButton", "frames 2");
-        Assert.True(Get<BossDoor>("BossDoor/BossDoor").IsOpened);
+        Assert.True(Get<BossDoor>("BossDoor/Door").IsOpened);
         Assert.DoesNotContain("scene 6 loaded", Output.ToString());
         Run("click BossDoor/Canvas/UseButton", "frames 300");
         Assert.Contains("scene 6 loaded", Output.ToString());
+    }
+
+    [Fact]
+    public void LevelExitOpensWithTheLevelKeyThenLoadsTheNextScene()
+    {
+        Begin();
+        Run("load 2", "frames 2", "set Character Transform.position (125,1)", "frames 60");
+        AudioSource sound = Get<AudioSource>("SoundManager");
+        Assert.False(sound.isPlaying);
+        Run("click LevelExit/Canvas/UseButton");
+        Assert.True(sound.isPlaying);
+        Assert.False(Get<LevelExit>("LevelExit/Door").IsOpened);
+        Run("set Character Transform.position (122,1)", "frames 2");
+        Assert.True(Bag.HasLevelKey);
+        Run("set Character Transform.position (125,1)", "frames 2", "click LevelExit/Canvas/UseButton");
+        Assert.True(Get<LevelExit>("LevelExit/Door").IsOpened);
+        Assert.False(Bag.HasLevelKey);
+        Run("click LevelExit/Canvas/UseButton", "frames 300");
+        Assert.Contains("scene 3 loaded", Output.ToString());
     }
 
     [Fact]
@@ -93,7 +112,7 @@ public class TownTests : GameTest
         Assert.Equal(56, Find("Character").transform.position.x, 1);
         Assert.Equal(1, Get<SpriteRenderer>("Character/Sprite").color.a);
 
-        Run("set Portal/Portal Portal.Mode Location", "set Portal/Portal Portal.location (40,1)",
+        Run("set Portal/Door Portal.Mode Location", "set Portal/Door Portal.location (40,1)",
             "set Character Transform.position (36,1)", "frames 2", "click Portal/Canvas/UseButton", "frames 200");
         Assert.Equal(40, Find("Character").transform.position.x, 1);
     }
