@@ -68,6 +68,7 @@ public static partial class Scenes
 
         rig.UI = HUD();
         rig.Character = Wizard();
+        PauseMenu(rig.UI);
         rig.Floor = Solid("Floor", floorLength / 2, -0.5f, floorLength, 1);
         Solid("WallLeft", -0.5f, 10, 1, 20);
         Solid("WallRight", floorLength + 0.5f, 10, 1, 20);
@@ -122,6 +123,31 @@ public static partial class Scenes
         Add<TouchControls>(touch);
         foreach (string button in new[] { "Backward", "Forward", "Jump", "Fire", "Pause" }) Image(button, touch.transform);
 
+
+        Add<EffectsPanel>(Obj("EffectsPanel", canvas.transform));
+        Add<BloodedScreen>(Image("BloodedScreen", canvas.transform).gameObject);
+        ui.LevelUpMsg = Obj("LevelUpMsg", canvas.transform);
+        Add<LevelUp>(ui.LevelUpMsg);
+        Add<Animator>(ui.LevelUpMsg).AddClipEvent(null, 0, 2, "OnAnimationEnd");
+        ui.LevelUpMsg.SetActive(false);
+        ui.LvlUpBtn = Button("LvlUpBtn", canvas.transform).gameObject;
+        ui.GameOverText = Text("GameOverText", canvas.transform, "Game Over").gameObject;
+        ui.GameOverText.SetActive(false);
+        ui.BossHP = Obj("BossHP", canvas.transform);
+        ui.BossHPBar = Add<SmoothedProgressBar>(Obj("BossHPBar", ui.BossHP.transform));
+        ui.BossHP.SetActive(false);
+        ui.LevelNameMsg = Obj("LevelNameMsg", canvas.transform);
+        ui.LevelNameText = Text("LevelNameText", ui.LevelNameMsg.transform);
+        ui.LevelNameMsg.SetActive(false);
+        return canvas;
+    }
+
+    /// <summary>
+    /// The pause menu, made after the wizard: his input's Escape runs before the menu's own, so the
+    /// menu's one-frame lock keeps the press that opens it from closing it.
+    /// </summary>
+    private static void PauseMenu(GameObject canvas)
+    {
         GameObject pauseObject = Obj("Pause", canvas.transform);
         Pause pause = Add<Pause>(pauseObject, p =>
         {
@@ -143,23 +169,7 @@ public static partial class Scenes
         Button("Exit", menu, pause.OnExit);
         menu.gameObject.SetActive(false);
         SkillsMenuScreen(pauseObject.transform, pause);
-
-        Add<EffectsPanel>(Obj("EffectsPanel", canvas.transform));
-        Add<BloodedScreen>(Image("BloodedScreen", canvas.transform).gameObject);
-        ui.LevelUpMsg = Obj("LevelUpMsg", canvas.transform);
-        Add<LevelUp>(ui.LevelUpMsg);
-        Add<Animator>(ui.LevelUpMsg).AddClipEvent(null, 0, 2, "OnAnimationEnd");
-        ui.LevelUpMsg.SetActive(false);
-        ui.LvlUpBtn = Button("LvlUpBtn", canvas.transform, pause.OnPauseAndTalents).gameObject;
-        ui.GameOverText = Text("GameOverText", canvas.transform, "Game Over").gameObject;
-        ui.GameOverText.SetActive(false);
-        ui.BossHP = Obj("BossHP", canvas.transform);
-        ui.BossHPBar = Add<SmoothedProgressBar>(Obj("BossHPBar", ui.BossHP.transform));
-        ui.BossHP.SetActive(false);
-        ui.LevelNameMsg = Obj("LevelNameMsg", canvas.transform);
-        ui.LevelNameText = Text("LevelNameText", ui.LevelNameMsg.transform);
-        ui.LevelNameMsg.SetActive(false);
-        return canvas;
+        canvas.GetComponent<UI>().LvlUpBtn.GetComponent<Button>().onClick.AddListener(pause.OnPauseAndTalents);
     }
 
     private static void SkillsMenuScreen(Transform pause, Pause pauseMenu)

@@ -198,6 +198,10 @@ public class TownTests : GameTest
 
         Run("tap escape", "frames 2");
         Assert.Equal(0, Time.timeScale);
+        Run("tap escape", "frames 2");
+        Assert.Equal(1, Time.timeScale);
+        Assert.False(Find("UI/Pause/Interface").activeSelf);
+        Run("tap escape", "frames 2");
         Run("click UI/Pause/Interface/Talents");
         Assert.True(Find("UI/Pause/SkillsMenu").activeSelf);
         Run("click UI/Pause/SkillsMenu/Back");
