@@ -112,12 +112,6 @@ namespace UnityEngine
             Bools[name] = value;
         }
 
-        public bool GetBool(string name)
-        {
-            bool value;
-            return Bools.TryGetValue(name, out value) && value;
-        }
-
         // Playback mode holds the clips where they are until StopPlayback.
         public void StartPlayback()
         {

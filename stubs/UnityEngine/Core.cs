@@ -168,16 +168,6 @@ namespace UnityEngine
             return Host.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Host.StopCoroutines(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this, null);
-        }
-
         public static void print(object message)
         {
             Debug.Log(message);
@@ -333,7 +323,6 @@ namespace UnityEngine
         }
 
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
         /// <summary>The world scale; rotation is left out of it, as the scripts turn only about z.</summary>

@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
-        public static float fixedDeltaTime { get { return FrameLength * timeScale; } }
     }
 
     public static class Input
@@ -389,7 +388,7 @@ namespace UnityEngine
                     b.onEnableCalled = false;
                     Call(b, "OnDisable", null);
                 }
-                if (c is MonoBehaviour m) StopCoroutines(m, null);
+                if (c is MonoBehaviour m) StopCoroutines(m);
             }
             foreach (Transform child in go.transform) Sleep(child.gameObject);
         }
@@ -438,7 +437,7 @@ namespace UnityEngine
                     Call(b, "OnDisable", null);
                 }
                 if (b.awoken) Call(b, "OnDestroy", null);
-                if (b is MonoBehaviour m) StopCoroutines(m, null);
+                if (b is MonoBehaviour m) StopCoroutines(m);
             }
             c.destroyed = true;
             if (!(c is Transform)) c.gameObject.components.Remove(c);
@@ -497,10 +496,10 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        private static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines)
-                if (c.owner == (object)owner && (routine == null || c.routine == routine)) c.done = true;
+                if (c.owner == (object)owner) c.done = true;
             coroutines.RemoveAll(c => c.done);
         }
 
