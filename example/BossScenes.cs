@@ -23,20 +23,7 @@ public static partial class Scenes
         zone.tag = "DontStopProjectiles";
         Box(zone, 28, 1, true);
         Add<EarthquakeZone>(zone, z => z.activateByTrigger = false);
-        GameObject stal = Obj("Stalactite");
-        Sprite(stal, 0.5f, 1);
-        Box(stal, 0.5f, 1, true);
-        Add<AudioSource>(stal).clip = Clip("StalBreak");
-        Animator stalClips = Add<Animator>(stal);
-        for (int state = 1; state < 10; state += 2) stalClips.AddClipEvent("State", state, 0.5f, "DestroyStal");
-        Add<PooledObject>(stal);
-        Add<Stal>(stal);
-        Pool("StalactitePool", Prefab(stal), 3, zone.transform);
-        GameObject rock = Obj("FallingRock");
-        Sprite(rock, 0.5f, 0.5f);
-        Add<Rock>(rock, r => { r.FloorLayer = FloorMask; r.Textures = new[] { rock.GetComponent<SpriteRenderer>().sprite, UnityEngine.Sprite.Create("Rock2", 0.5f, 0.5f) }; });
-        Add<PooledObject>(rock);
-        Pool("RocksPool", Prefab(rock), 3, zone.transform);
+        QuakePools(zone.transform, 3);
 
         Boss2_AI boss = Foe<Boss2_AI>("Boss", null, 20, 0.5f, 3, 1, false, b =>
         {
@@ -70,8 +57,6 @@ public static partial class Scenes
 
     private static void Boss3Scene()
     {
-        // Boss3_AI throws its rocks as Fireball_2 shots from "RocksPool".
-        GameObject.Find("RocksPool").GetComponent<GameObjectsPool>().GameObjectPrefab = Shot<Fireball_2>("ThrownRock");
         Transform[] points = new[] { 12f, 18f, 26f }.Select((x, i) => Obj("TeleportPoint" + (i + 1), null, x, 0).transform).ToArray();
         Boss3_AI boss = Foe<Boss3_AI>("Sprite", Obj("Boss", null, 26, 0).transform, 0, 1.5f, 3, 3, true, b =>
         {

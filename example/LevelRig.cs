@@ -60,11 +60,8 @@ public static partial class Scenes
         Pool("AcidPool", Shot<Fireball_2>("Acid"), 5);
         Pool("ThrowablePool", Shot<Throwable>("Spear"), 5);
         Pool("TowerProjectilePool", Shot<TowerProjectile>("TowerProjectile"), 5);
-        GameObject rock = Prefab(Obj("Rock"));
-        Sprite(rock, 0.5f, 0.5f);
-        Add<Rock>(rock, r => { r.FloorLayer = FloorMask; r.Textures = new[] { rock.GetComponent<SpriteRenderer>().sprite, UnityEngine.Sprite.Create("Rock2", 0.5f, 0.5f) }; });
-        Add<PooledObject>(rock);
-        Pool("RocksPool", rock, 5);
+        // Boss3_AI throws its rocks as Fireball_2 shots from "RocksPool".
+        Pool("RocksPool", Shot<Fireball_2>("ThrownRock"), 5);
 
         rig.UI = HUD();
         rig.Character = Wizard();
@@ -87,6 +84,29 @@ public static partial class Scenes
     internal static GameObjectsPool Pool(string name, GameObject prefab, int size, Transform parent = null)
     {
         return Add<GameObjectsPool>(Obj(name, parent), p => { p.GameObjectPrefab = prefab; p.InitialSize = size; });
+    }
+
+    /// <summary>An EarthquakeZone's own pools: falling stalactites and rocks.</summary>
+    internal static void QuakePools(Transform zone, int size)
+    {
+        GameObject stal = Obj("Stalactite");
+        Sprite(stal, 0.5f, 1);
+        Box(stal, 0.5f, 1, true);
+        Add<AudioSource>(stal, a => { a.clip = Clip("stalBreak"); a.playOnAwake = false; });
+        Animator animator = Add<Animator>(stal);
+        for (int state = 1; state < 10; state += 2) animator.AddClipEvent("State", state, 0.3f, "DestroyStal");
+        Add<PooledObject>(stal);
+        Add<Stal>(stal);
+        Pool("StalactitePool", Prefab(stal), size, zone);
+
+        GameObject rock = Obj("FallingRock");
+        Sprite(rock, 0.5f, 0.5f);
+        Add<Rock>(rock, r => { r.FloorLayer = FloorMask; r.Textures = new[] { rock.GetComponent<SpriteRenderer>().sprite, UnityEngine.Sprite.Create("Rock2", 0.5f, 0.5f) }; });
+        Add<PooledObject>(rock);
+        GameObject impact = Obj("Impact", rock.transform);
+        Add<Animator>(impact).AddClipEvent(null, 0, 1.5f, "OnAnimationDone");
+        Add<RockImpactDestroy>(impact);
+        Pool("RocksPool", Prefab(rock), size, zone);
     }
 
     /// <summary>A projectile prefab: a small trigger with the shot script (and its PooledObject).</summary>

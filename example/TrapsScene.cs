@@ -156,25 +156,7 @@ public static partial class Scenes
         GameObject zone = Trigger("EarthquakeZone", x, 3, 10, 6);
         zone.tag = "DontStopProjectiles";
         Add<EarthquakeZone>(zone);
-
-        GameObject stal = Obj("Stalactite");
-        Sprite(stal, 0.5f, 1);
-        Box(stal, 0.5f, 1, true);
-        Add<AudioSource>(stal, a => { a.clip = Clip("stalBreak"); a.playOnAwake = false; });
-        Animator animator = Add<Animator>(stal);
-        for (int state = 1; state < 10; state += 2) animator.AddClipEvent("State", state, 0.3f, "DestroyStal");
-        Add<PooledObject>(stal);
-        Add<Stal>(stal);
-        Pool("StalactitePool", Prefab(stal), 5, zone.transform);
-
-        GameObject rock = Obj("FallingRock");
-        Sprite(rock, 0.5f, 0.5f);
-        Add<Rock>(rock, r => { r.FloorLayer = FloorMask; r.Textures = new[] { rock.GetComponent<SpriteRenderer>().sprite, UnityEngine.Sprite.Create("Rock2", 0.5f, 0.5f) }; });
-        Add<PooledObject>(rock);
-        GameObject impact = Obj("Impact", rock.transform);
-        Add<Animator>(impact).AddClipEvent(null, 0, 1.5f, "OnAnimationDone");
-        Add<RockImpactDestroy>(impact);
-        Pool("RocksPool", Prefab(rock), 5, zone.transform);
+        QuakePools(zone.transform, 5);
     }
 
     private static void Platform<T>(string name, float x, AudioClip moving, Action<T> init) where T : Platform2D
