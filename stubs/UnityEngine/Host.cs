@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
     }
 
@@ -96,7 +95,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
         private static readonly List<KeyValuePair<string, bool>> pendingKeys = new List<KeyValuePair<string, bool>>();
-        private static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>Clears every object, the time, the input and the stored-prefs cache.</summary>
         public static void Reset()
@@ -114,7 +113,7 @@ namespace UnityEngine
             QuitRequested = false;
             SceneLoaded = null;
             Time.timeScale = 1;
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.frameCount = 0;
             Application.loadedLevel = 0;
             PlayerPrefs.Reload();
@@ -140,7 +139,6 @@ namespace UnityEngine
             pendingLoad = -1;
             foreach (GameObject go in new List<GameObject>(objects))
                 if (!go.transform.root.gameObject.kept) DestroyNow(go);
-            coroutines.RemoveAll(c => c.owner.destroyed);
             Application.loadedLevel = index;
             loading = true;
             int first = objects.Count;
@@ -226,7 +224,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = Time.FrameLength;
             Time.deltaTime = Time.FrameLength * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += Time.FrameLength;
 
             Input.down.Clear();
             Input.up.Clear();
@@ -310,8 +307,7 @@ namespace UnityEngine
         internal static Component AddComponent(GameObject go, Type type)
         {
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type required in RequiredTypes(rc))
-                    if (go.GetComponent(required) == null) AddComponent(go, required);
+                if (go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0);
             Component c = (Component)Activator.CreateInstance(type, true);
             c._gameObject = go;
             foreach (FieldInfo f in SerializedFields(type))
@@ -319,12 +315,6 @@ namespace UnityEngine
             go.components.Add(c);
             if (!loading && go.inScene && go.activeInHierarchy) WakeComponent(c);
             return c;
-        }
-
-        private static IEnumerable<Type> RequiredTypes(Attribute attribute)
-        {
-            foreach (FieldInfo f in attribute.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                if (f.FieldType == typeof(Type) && f.GetValue(attribute) != null) yield return (Type)f.GetValue(attribute);
         }
 
         private static bool Fillable(Type t)
@@ -471,7 +461,7 @@ namespace UnityEngine
 
         private static MethodInfo Message(Type type, string message)
         {
-            string key = type.FullName + ":" + message;
+            (Type, string) key = (type, message);
             if (messages.TryGetValue(key, out MethodInfo found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
