@@ -36,10 +36,7 @@ public static partial class Scenes
         Add<Pathfinding.Seeker>(bat.gameObject);
         ClipEvents(bat, (2, 1, "DestroyObject")).LostDistance = 10;
 
-        GameObject key = Obj("LevelKey", null, 122, 0.25f);
-        Sprite(key, 0.5f, 0.5f);
-        Box(key, 0.5f, 0.5f, true);
-        Add<LevelKey>(key, k => { k.myTransform = key.transform; k.Floor = FloorMask; });
+        Pickup<LevelKey>(Obj("LevelKey", null, 122, 0.25f));
         Usable<LevelExit>("LevelExit", 125, 1, 2).ClosedDoor = UnityEngine.Sprite.Create("ClosedDoor", 1, 2);
 
         Solid("Pillar", 128, 0.75f, 0.5f, 1.5f);

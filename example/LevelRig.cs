@@ -1,6 +1,7 @@
 // The rig every level (2–21) shares: game master, sound, camera, pools, the HUD canvas "UI", the
 // wizard "Character" and a floor with walls. Scenes lay their content along the floor (x 0..length,
 // top at y 0); the wizard starts at (2, 1).
+using System;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,10 +29,7 @@ public static partial class Scenes
         GameObject lootAnimation = Obj("LootAnimation", rig.GameMaster.transform);
         TeleportAnimation(lootAnimation);
         Add<AudioSource>(lootAnimation).clip = Clip("loot");
-        GameObject bottle = Prefab(Obj("HPBottleLoot"));
-        Sprite(bottle, 0.5f, 0.5f);
-        Box(bottle, 0.5f, 0.5f, true);
-        Add<InstHPBottle>(bottle, b => { b.myTransform = bottle.transform; b.Floor = FloorMask; });
+        GameObject bottle = Pickup<InstHPBottle>(Prefab(Obj("HPBottleLoot"))).gameObject;
         Add<LootSystem>(rig.GameMaster, l =>
         {
             l.LootTable = new[] { new LootSystem.Loot { Item = bottle, Chance = 50, YOffset = 0.5f } };
@@ -107,6 +105,18 @@ public static partial class Scenes
         Add<Animator>(impact).AddClipEvent(null, 0, 1.5f, "OnAnimationDone");
         Add<RockImpactDestroy>(impact);
         Pool("RocksPool", Prefab(rock), size, zone);
+    }
+
+    /// <summary>
+    /// A pickup on the object: a small trigger with the item script, falling to the floor. With a pickup
+    /// animation (shown on the wizard when taken) it also gets an Animator, which stops it on landing.
+    /// </summary>
+    internal static T Pickup<T>(GameObject go, GameObject animation = null, Action<T> init = null) where T : PickableItem
+    {
+        Sprite(go, 0.5f, 0.5f);
+        Box(go, 0.5f, 0.5f, true);
+        if (animation != null) Add<Animator>(go);
+        return Add<T>(go, p => { p.myTransform = go.transform; p.Floor = FloorMask; p.PickupAnimation = animation; init?.Invoke(p); });
     }
 
     /// <summary>A projectile prefab: a small trigger with the shot script (and its PooledObject).</summary>

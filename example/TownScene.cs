@@ -15,12 +15,12 @@ public static partial class Scenes
         Add<DestroyAfterAnim>(sparkle);
         Prefab(sparkle);
 
-        Pickup<Ticket>("Ticket", 5, sparkle);
-        Pickup<Fenix>("Fenix", 7, sparkle);
-        Pickup<InstHPBottle>("InstHPBottle", 9, sparkle);
-        Pickup<InstMPBottle>("InstMPBottle", 11, sparkle);
-        Pickup<EffectBottle>("EffectBottle", 13, sparkle).EffectPrefab = attack;
-        for (int part = 1; part <= 3; part++) Pickup<BossKey>("BossKey" + part, 13 + 2 * part, sparkle).Part = part;
+        Pickup<Ticket>(Obj("Ticket", null, 5, 1), sparkle);
+        Pickup<Fenix>(Obj("Fenix", null, 7, 1), sparkle);
+        Pickup<InstHPBottle>(Obj("InstHPBottle", null, 9, 1), sparkle);
+        Pickup<InstMPBottle>(Obj("InstMPBottle", null, 11, 1), sparkle);
+        Pickup<EffectBottle>(Obj("EffectBottle", null, 13, 1), sparkle).EffectPrefab = attack;
+        for (int part = 1; part <= 3; part++) Pickup<BossKey>(Obj("BossKey" + part, null, 13 + 2 * part, 1), sparkle).Part = part;
 
         Store store = Usable<Store>("Store", 24, 2, 2);
         Transform shop = Obj("StoreInterface", store.transform.parent.Find("Canvas")).transform;
@@ -67,15 +67,6 @@ public static partial class Scenes
         bossDoor.UseIcon = UnityEngine.Sprite.Create("UseIcon", 1, 1);
         bossDoor.NeedKeyIcon = UnityEngine.Sprite.Create("NeedKeyIcon", 1, 1);
         bossDoor.OpenDoorIcon = UnityEngine.Sprite.Create("OpenDoorIcon", 1, 1);
-    }
-
-    private static T Pickup<T>(string name, float x, GameObject animation) where T : PickableItem
-    {
-        GameObject go = Obj(name, null, x, 1);
-        Sprite(go, 0.5f, 0.5f);
-        Box(go, 0.5f, 0.5f, true);
-        Add<Animator>(go);
-        return Add<T>(go, p => { p.myTransform = go.transform; p.Floor = FloorMask; p.PickupAnimation = animation; });
     }
 
     /// <summary>A timed effect prefab: its HUD icon with a "Border", doubling one stat.</summary>

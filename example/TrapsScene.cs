@@ -88,10 +88,10 @@ public static partial class Scenes
         Add<DestroyAfterAnim>(flash);
         Add<Spawner>(Obj("Spawner", null, 87, 1), s => s.Objects = new[]
         {
-            Spawnable(Pickup<Ticket>("Ticket", flash)),
-            Spawnable(Pickup<BossKey>("BossKey1", flash, k => k.Part = 1)),
-            Spawnable(Pickup<BossKey>("BossKey2", flash, k => k.Part = 2)),
-            Spawnable(Pickup<BossKey>("BossKey3", flash, k => k.Part = 3)),
+            Spawnable(Pickup<Ticket>(Prefab(Obj("Ticket")), flash)),
+            Spawnable(Pickup<BossKey>(Prefab(Obj("BossKey1")), flash, k => k.Part = 1)),
+            Spawnable(Pickup<BossKey>(Prefab(Obj("BossKey2")), flash, k => k.Part = 2)),
+            Spawnable(Pickup<BossKey>(Prefab(Obj("BossKey3")), flash, k => k.Part = 3)),
         });
 
         Add<Thorns>(Trigger("Thorns", 94, 0.5f, 1, 1));
@@ -170,18 +170,8 @@ public static partial class Scenes
         Add(platform, init);
     }
 
-    private static GameObject Pickup<T>(string name, GameObject flash, Action<T> init = null) where T : PickableItem
+    private static Spawner.SpawnObject Spawnable(Component prefab)
     {
-        GameObject go = Prefab(Obj(name));
-        Sprite(go, 0.5f, 0.5f);
-        Box(go, 0.5f, 0.5f, true);
-        Add<Animator>(go);
-        Add<T>(go, p => { p.myTransform = go.transform; p.Floor = FloorMask; p.PickupAnimation = flash; init?.Invoke(p); });
-        return go;
-    }
-
-    private static Spawner.SpawnObject Spawnable(GameObject prefab)
-    {
-        return new Spawner.SpawnObject { Prefab = prefab, Enabled = true };
+        return new Spawner.SpawnObject { Prefab = prefab.gameObject, Enabled = true };
     }
 }
