@@ -38,7 +38,7 @@ public static partial class Scenes
         });
         // The body the roll hits the wizard with, narrower than the hit box so shots reach that first.
         Box(boss.gameObject, 2, 1, true);
-        Clips(boss, (4, 1, "OnDeathAnimationDone"));
+        ClipEvents(boss, (4, 1, "OnDeathAnimationDone"));
     }
 
     private static GameObject SmallBugPrefab(string name, bool poison)
@@ -51,7 +51,7 @@ public static partial class Scenes
             b.explodeSound = Clip("Explode");
         });
         Add<PooledObject>(bug.gameObject, p => p.AutoDestroy = false);
-        Clips(bug, (10, 0.5f, "OnExplodeDone"), (11, 0.5f, "OnExplodeDone"));
+        ClipEvents(bug, (10, 0.5f, "OnExplodeDone"), (11, 0.5f, "OnExplodeDone"));
         return Prefab(bug.gameObject);
     }
 
@@ -67,7 +67,7 @@ public static partial class Scenes
             b.AppearSound = Clip("Appear");
             b.Before3rdAttack = Clip("BeforeSlam");
         });
-        Clips(boss, (2, 1, "DisappearAnimationDone"), (1, 1, "AppearAnimationDone"), (5, 0.5f, "LaunchRock"),
+        ClipEvents(boss, (2, 1, "DisappearAnimationDone"), (1, 1, "AppearAnimationDone"), (5, 0.5f, "LaunchRock"),
             (5, 1, "Attack1AnimationDone"), (4, 0.5f, "PlayAttack3Sound"), (4, 1.5f, "Attack3AnimationDone"),
             (3, 1, "DeathAnimationDone"));
     }
@@ -83,7 +83,7 @@ public static partial class Scenes
             m.AttackSpeed = 2;
             m.AttackSound = Clip("MirrorShot");
         });
-        Clips(copy, (1000, 0.5f, "DestroyMirror"));
+        ClipEvents(copy, (1000, 0.5f, "DestroyMirror"));
         Prefab(mirror);
 
         GameObject root = Obj("Boss", null, 22, 0);
@@ -128,10 +128,5 @@ public static partial class Scenes
             e.ThisIsBoss = true;
             init(e);
         });
-    }
-
-    private static void Clips(Component c, params (int state, float seconds, string method)[] events)
-    {
-        foreach (var e in events) c.GetComponent<Animator>().AddClipEvent("State", e.state, e.seconds, e.method);
     }
 }
