@@ -37,7 +37,7 @@ public static partial class Scenes
         ClipEvents(bat, (2, 1, "DestroyObject")).LostDistance = 10;
 
         Pickup<LevelKey>(Obj("LevelKey", null, 122, 0.25f));
-        Usable<LevelExit>("LevelExit", 125, 1, 2).ClosedDoor = UnityEngine.Sprite.Create("ClosedDoor", 1, 2);
+        Usable<LevelExit>("LevelExit", 125, width: 1).ClosedDoor = UnityEngine.Sprite.Create("ClosedDoor", 1, 2);
 
         Solid("Pillar", 128, 0.75f, 0.5f, 1.5f);
         GameObject gun = Obj("WallGun", null, 131.5f, 1);
@@ -86,17 +86,5 @@ public static partial class Scenes
         Animator animator = script.GetComponent<Animator>();
         foreach (var e in events) animator.AddClipEvent("State", e.state, e.seconds, e.method);
         return script;
-    }
-
-    /// <summary>An Interactable (a door...): a group holding the object and its sibling "Canvas" with a hidden "UseButton".</summary>
-    internal static T Usable<T>(string name, float x, float width, float height) where T : Interactable
-    {
-        GameObject group = Obj(name, null, x, height / 2);
-        GameObject door = Obj("Door", group.transform);
-        Sprite(door, width, height);
-        Box(door, width, height, true);
-        GameObject canvas = Obj("Canvas", group.transform);
-        Button("UseButton", canvas.transform).gameObject.SetActive(false);
-        return Sounds(Add<T>(door));
     }
 }

@@ -119,6 +119,22 @@ public static partial class Scenes
         return Add<T>(go, p => { p.myTransform = go.transform; p.Floor = FloorMask; p.PickupAnimation = animation; init?.Invoke(p); });
     }
 
+    /// <summary>
+    /// An Interactable (a door, a lever...): a group holding the object "Door", a trigger on the zone
+    /// layer (shots pass it), and its sibling "Canvas" with the hidden "UseButton" it shows on entry.
+    /// </summary>
+    internal static T Usable<T>(string name, float x, Action<T> init = null, float width = 2) where T : Interactable
+    {
+        Transform group = Obj(name, null, x, 1).transform;
+        GameObject use = Button("UseButton", Obj("Canvas", group).transform).gameObject;
+        use.GetComponent<Image>().color = new Color(1, 1, 1, 0);
+        Add<Animator>(use).AddClipEvent(null, 0, 0.3f, "AnimationEnded");
+        Add<StopAnimation>(use);
+        Add<TouchButton>(use);
+        use.SetActive(false);
+        return Sounds(Add(Trigger("Door", 0, 0, width, 2, group), init));
+    }
+
     /// <summary>A projectile prefab: a small trigger with the shot script (and its PooledObject).</summary>
     internal static GameObject Shot<T>(string name) where T : BaseProjectile2D
     {

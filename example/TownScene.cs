@@ -22,7 +22,7 @@ public static partial class Scenes
         Pickup<EffectBottle>(Obj("EffectBottle", null, 13, 1), sparkle).EffectPrefab = attack;
         for (int part = 1; part <= 3; part++) Pickup<BossKey>(Obj("BossKey" + part, null, 13 + 2 * part, 1), sparkle).Part = part;
 
-        Store store = Usable<Store>("Store", 24, 2, 2);
+        Store store = Usable<Store>("Store", 24);
         Transform shop = Obj("StoreInterface", store.transform.parent.Find("Canvas")).transform;
         store.Description = Text("Description", shop);
         store.Cost = Text("Cost", shop);
@@ -35,7 +35,7 @@ public static partial class Scenes
         Button("Close", shop, store.OnClose);
         shop.gameObject.SetActive(false);
 
-        SlotMachine slots = Usable<SlotMachine>("SlotMachine", 30, 2, 2);
+        SlotMachine slots = Usable<SlotMachine>("SlotMachine", 30);
         slots.AttackEffectPrefab = attack;
         slots.DefenceEffectPrefab = defence;
         Add<AudioSource>(slots.gameObject, a => { a.clip = slots.AmbientSound; a.loop = a.playOnAwake = true; });
@@ -52,16 +52,16 @@ public static partial class Scenes
         Button("Close", machine, slots.OnClose);
         machine.gameObject.SetActive(false);
 
-        Portal portal = Usable<Portal>("Portal", 36, 2, 2);
+        Portal portal = Usable<Portal>("Portal", 36);
         Add<Animator>(portal.gameObject);
         portal.target = Obj("PortalTarget", null, 56, 1).transform;
 
         GameObject subLevelParams = Obj("SubLevelParams");
         Add<BoolParam>(Obj("FlameParam", subLevelParams.transform));
         Add<ParamBlock44>(Obj("ParamBlock44"), p => p.target = Prefab(subLevelParams));
-        Usable<SubLevelDoor>("SubLevelDoor", 42, 2, 2).savedObject = "SubLevelParams(Clone)";
+        Usable<SubLevelDoor>("SubLevelDoor", 42).savedObject = "SubLevelParams(Clone)";
 
-        BossDoor bossDoor = Usable<BossDoor>("BossDoor", 48, 2, 2);
+        BossDoor bossDoor = Usable<BossDoor>("BossDoor", 48);
         Add<Animator>(bossDoor.gameObject);
         bossDoor.TargetLevel = index + 3;
         bossDoor.UseIcon = UnityEngine.Sprite.Create("UseIcon", 1, 1);

@@ -72,7 +72,7 @@ public static partial class Scenes
 
         Switch portalSwitch = Lever("PortalSwitch", 77, s => s.CanBeOff = true);
         Transform exit = Obj("PortalExit", null, 98, 1).transform;
-        Portal portal = Interactive<Portal>("Portal", 80, p =>
+        Portal portal = Usable<Portal>("Portal", 80, p =>
         {
             p.target = exit;
             p.IsActive = false;
@@ -128,22 +128,9 @@ public static partial class Scenes
         Add<Flametrap>(trap, t => { t.ControlledBy = control; init?.Invoke(t); });
     }
 
-    /// <summary>An Interactable beside its sibling "Canvas" with the use button it shows on entry.</summary>
-    private static T Interactive<T>(string name, float x, Action<T> init) where T : Interactable
-    {
-        Transform group = Obj(name, null, x, 0).transform;
-        GameObject use = SceneKit.Button("UseButton", Obj("Canvas", group).transform).gameObject;
-        use.GetComponent<UnityEngine.UI.Image>().color = new Color(1, 1, 1, 0);
-        Add<Animator>(use).AddClipEvent(null, 0, 0.3f, "AnimationEnded");
-        Add<StopAnimation>(use);
-        Add<TouchButton>(use);
-        use.SetActive(false);
-        return Add(Trigger(typeof(T).Name, 0, 1, 2, 2, group), init);
-    }
-
     private static Switch Lever(string name, float x, Action<Switch> init)
     {
-        return Interactive<Switch>(name, x, s =>
+        return Usable<Switch>(name, x, s =>
         {
             s.OnImage = UnityEngine.Sprite.Create("LeverOn", 1, 1);
             s.OffImage = UnityEngine.Sprite.Create("LeverOff", 1, 1);
