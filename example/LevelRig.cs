@@ -20,8 +20,6 @@ public static partial class Scenes
 
     private static Rig LevelRig(int index, float floorLength)
     {
-        Physics2D.IgnoreLayerCollision(ZoneLayer, ShotLayer);
-        Physics2D.IgnoreLayerCollision(ShotLayer, ShotLayer);
         Rig rig = new Rig();
         rig.GameMaster = Obj("GameMaster");
         Add<GameMaster>(rig.GameMaster, g => g.LevelName = "Stage " + ((index - 2) / 5 + 1) + "-" + ((index - 2) % 5 + 1));

@@ -10,6 +10,9 @@ public static partial class Scenes
 
     public static void Register()
     {
+        // Project settings (Physics 2D): shots pass trigger zones and each other.
+        Physics2D.IgnoreLayerCollision(ZoneLayer, ShotLayer);
+        Physics2D.IgnoreLayerCollision(ShotLayer, ShotLayer);
         Host.Scenes.Clear();
         for (int i = 0; i < Count; i++)
         {
