@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,12 +5,6 @@ using Xunit;
 
 public class BossTests : GameTest
 {
-    private bool Until(Func<bool> done, int frames)
-    {
-        for (int i = 0; i < frames && !done(); i++) Run("frames 1");
-        return done();
-    }
-
     private static float BossBar() => Get<Image>("UI/BossHP/BossHPBar").fillAmount;
 
     [Fact]
@@ -91,7 +84,7 @@ public class BossTests : GameTest
     {
         Begin();
         Run("load 16", "frames 130");
-        Run("set Character Transform.position (" + (Find("Boss").transform.position.x - 2) + ",1,0)", "frames 2");
+        Place(Find("Boss").transform.position.x - 2, frames: 2);
         Assert.True(Get<Character>("Character").Health < 100);
     }
 

@@ -33,6 +33,33 @@ public abstract class GameTest : IDisposable
         foreach (string command in commands) Program.Execute(command, Output);
     }
 
+    protected static Character Wizard { get { return Get<Character>("Character"); } }
+
+    /// <summary>Puts the wizard at (x, y) (an Inspector edit), then runs that many frames.</summary>
+    protected void Place(float x, float y = 1, int frames = 0)
+    {
+        Run(FormattableString.Invariant($"set Character Transform.position ({x}, {y})"));
+        if (frames > 0) Run("frames " + frames);
+    }
+
+    /// <summary>Runs frames one at a time until done holds or the frames are spent; whether it holds.</summary>
+    protected bool Until(Func<bool> done, int frames)
+    {
+        for (int i = 0; i < frames && !done(); i++) Run("frames 1");
+        return done();
+    }
+
+    /// <summary>What was written to the console (Debug.Log) while the action ran.</summary>
+    protected static string Log(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
     protected static GameObject Find(string path)
     {
         return Host.Find(path);

@@ -8,17 +8,10 @@ using Xunit;
 
 public class LevelTests : GameTest
 {
-    private Character Wizard { get { return Get<Character>("Character"); } }
-
     private void Level(int scene, params (string, int)[] prefs)
     {
         Begin(prefs);
         Run("load " + scene, "frames 1");
-    }
-
-    private void Place(float x, float y = 1)
-    {
-        Run(FormattableString.Invariant($"set Character Transform.position ({x}, {y})"), "frames 5");
     }
 
     private int State { get { return Get<Animator>("Character/Sprite").GetInteger("State"); } }
@@ -27,12 +20,8 @@ public class LevelTests : GameTest
     public void LevelStartFadesInNamesTheLevelAndSizesTheHudFromSavedStats()
     {
         PlayerPrefs.SetFloat("Health", 30);
-        System.IO.TextWriter stdout = Console.Out;
-        System.IO.StringWriter log = new System.IO.StringWriter();
-        Console.SetOut(log);
-        Level(2, ("EXP", 100), ("Money", 500), ("HealthSP", 10));
-        Console.SetOut(stdout);
-        Assert.Contains("Appodeal.show(1)", log.ToString());
+        string log = Log(() => Level(2, ("EXP", 100), ("Money", 500), ("HealthSP", 10)));
+        Assert.Contains("Appodeal.show(1)", log);
         Assert.Contains(Host.GuiLabels, l => l.StartsWith("texture"));
         Run("frames 2");
         Assert.Equal("2", Get<Text>("UI/HPMPEXP/Level").text);
@@ -76,7 +65,7 @@ public class LevelTests : GameTest
     public void FireballCostsManaAndHurtsTheEnemyItHits()
     {
         Level(2);
-        Place(13);
+        Place(13, frames: 5);
         Run("tap x", "frames 1");
         Assert.Equal(90, Wizard.Mana);
         Assert.Equal((int)CharState.ATTACK, State);
@@ -91,7 +80,7 @@ public class LevelTests : GameTest
     public void KilledBugGivesExpAndMoneyTheCounterCountsUp()
     {
         Level(2, ("AttackSP", 20));
-        Place(13);
+        Place(13, frames: 5);
         Run("down x", "frames 120", "up x");
         Assert.False(Find("Bug").activeSelf);
         Assert.Equal(50, Wizard.Exp);
@@ -106,19 +95,19 @@ public class LevelTests : GameTest
     public void AmbushersWaitForTheWizardAndShootersFireFromAfar()
     {
         Level(2, ("HealthSP", 20));
-        Place(54);
+        Place(54, frames: 5);
         Run("frames 60");
         Assert.Equal(4, Find("DropAI").transform.position.y);
-        Place(57.5f, 1.5f);
+        Place(57.5f, 1.5f, frames: 5);
         Run("frames 180");
         Assert.Equal(1, Find("DropAI").transform.position.y, 1);
         Assert.True(Find("DropAI/HitBox").activeSelf);
-        Place(51);
+        Place(51, frames: 5);
         float health = Wizard.Health;
         Run("frames 200");
         Assert.True(Wizard.Health < health);
         Assert.Contains(Find("ThrowablePool").transform.Cast<Transform>(), t => t.position.x > 50);
-        Place(68);
+        Place(68, frames: 5);
         int fan = 0;
         for (int i = 0; i < 60; i++)
         {
@@ -127,11 +116,11 @@ public class LevelTests : GameTest
         }
         Assert.Equal(5, fan);
         Run("frames 150");
-        Place(95);
+        Place(95, frames: 5);
         Run("frames 60");
         Assert.Contains(Find("TowerProjectilePool").transform.Cast<Transform>(), t => t.position.x > 94 && t.position.x < 100);
         Run("frames 150");
-        Place(84);
+        Place(84, frames: 5);
         health = Wizard.Health;
         Run("frames 120");
         Assert.True(Find("ShadowWizardAI/HitBox").activeSelf);
@@ -142,8 +131,8 @@ public class LevelTests : GameTest
     public void ShadowFadesAwayWhenKilled()
     {
         Level(2, ("AttackSP", 20));
-        Place(62);
-        for (int i = 0; i < 900 && Get<SpriteRenderer>("ShadowAI").color.a < 0.37f; i++) Run("frames 1");
+        Place(62, frames: 5);
+        Until(() => Get<SpriteRenderer>("ShadowAI").color.a >= 0.37f, 900);
         Run("down x", "frames 90", "up x");
         Assert.Equal(50, Wizard.Exp);
         Run("frames 120");
@@ -154,10 +143,10 @@ public class LevelTests : GameTest
     public void WallGunShootsAlongItsLine()
     {
         Level(2);
-        Place(126);
+        Place(126, frames: 5);
         Run("frames 240");
         Assert.Equal(100, Wizard.Health);
-        Place(130);
+        Place(130, frames: 5);
         Run("frames 240");
         Assert.True(Wizard.Health < 100);
     }
@@ -166,14 +155,14 @@ public class LevelTests : GameTest
     public void BatChasesTheWizardInSightAndFliesHomeWhenLost()
     {
         Level(2);
-        Place(108);
+        Place(108, frames: 5);
         Run("frames 60");
         Assert.Equal(new Vector3(114, 3, 0), Find("TheBat").transform.position);
-        Place(111);
+        Place(111, frames: 5);
         Run("frames 60");
         Assert.True(Find("TheBat").transform.position.x < 113);
         Assert.True(Wizard.Health < 100);
-        Place(96);
+        Place(96, frames: 5);
         Run("frames 300");
         Assert.Equal(new Vector3(114, 3, 0), Find("TheBat").transform.position);
     }
@@ -182,7 +171,7 @@ public class LevelTests : GameTest
     public void ExpLevelsUpAndTheTalentsScreenSpendsThePoints()
     {
         Level(2, ("AttackSP", 20), ("EXP", 40), ("CriticalRateSP", 89));
-        Place(13);
+        Place(13, frames: 5);
         Run("down x", "frames 60", "up x");
         Assert.Equal(2, Wizard.Level);
         Assert.Equal(6, Wizard.SkillPoints);
@@ -210,7 +199,7 @@ public class LevelTests : GameTest
     public void DefenceDividesDamageAndTheWizardBlinks()
     {
         Level(2);
-        Place(19, 1.5f);
+        Place(19, 1.5f, frames: 5);
         Run("frames 30");
         Assert.InRange(Wizard.Health, 100 - 11.25f / 5, 100 - 8.75f / 5);
         Assert.True(Wizard.IsInvul());
@@ -227,12 +216,12 @@ public class LevelTests : GameTest
     {
         PlayerPrefs.SetFloat("Health", 20);
         Level(2);
-        Place(27);
+        Place(27, frames: 5);
         Run("frames 120");
         Assert.False(Find("SmallBug").activeSelf);
         Assert.InRange(Wizard.Health, 20 - 11.25f / 5, 20 - 8.75f / 5 * (1 - 3 / 6f));
         Assert.Equal(0, Wizard.Exp);
-        Place(41);
+        Place(41, frames: 5);
         Run("frames 300");
         Assert.True(Get<Poisoning>("Character").Active);
         Assert.Equal("PoisonedHPBar", Get<Image>("UI/HPMPEXP/HP").sprite.name);
@@ -245,7 +234,7 @@ public class LevelTests : GameTest
     {
         PlayerPrefs.SetFloat("Health", 1);
         Level(2, ("Money", 70));
-        Place(19, 1.5f);
+        Place(19, 1.5f, frames: 5);
         Run("frames 30");
         Assert.True(Wizard.isDead);
         Assert.True(Find("UI/GameOverText").activeSelf);
@@ -262,7 +251,7 @@ public class LevelTests : GameTest
     {
         PlayerPrefs.SetFloat("Health", 1);
         Level(2, ("Phoenix", 0), ("Money", 70));
-        Place(19, 1.5f);
+        Place(19, 1.5f, frames: 5);
         Run("frames 480");
         Assert.EndsWith("scene 0 loaded", Output.ToString().Trim());
         Assert.Equal(0, PlayerPrefs.GetInt("Money"));
@@ -272,7 +261,7 @@ public class LevelTests : GameTest
     public void DisableInvulLetsEveryHitLand()
     {
         Level(5);
-        Place(19, 1.5f);
+        Place(19, 1.5f, frames: 5);
         Run("frames 150");
         Assert.False(Wizard.IsInvul());
         Assert.True(Wizard.Health < 100 - 2 * 8.75f / 5);

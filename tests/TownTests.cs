@@ -6,7 +6,6 @@ using Xunit;
 public class TownTests : GameTest
 {
     private static Inventory Bag { get { return Get<Inventory>("Character"); } }
-    private static Character Wizard { get { return Get<Character>("Character"); } }
 
     private static int Count(Inventory.E_ITEM item)
     {
@@ -17,7 +16,8 @@ public class TownTests : GameTest
     private void Town(float x, params (string, int)[] prefs)
     {
         Begin(prefs);
-        Run("load 3", "frames 2", "set Character Transform.position (" + x + ",1)", "frames 2");
+        Run("load 3", "frames 2");
+        Place(x, frames: 2);
     }
 
     [Fact]
@@ -40,19 +40,21 @@ public class TownTests : GameTest
         Town(8);
         Wizard.TakeDamage(250);
         Wizard.DecreaseMana(50);
-        Run("set Character Transform.position (9,1)", "frames 2", "set Character Transform.position (11,1)", "frames 2");
+        Place(9, frames: 2);
+        Place(11, frames: 2);
         Assert.False(Find("InstHPBottle").activeSelf);
         Assert.False(Find("InstMPBottle").activeSelf);
         Assert.Equal(70, Wizard.Mana, 0);
         Assert.Equal(70, Wizard.Health, 0);
 
-        Run("set Character Transform.position (13,1)", "frames 1792");
+        Place(13, frames: 1792);
         Assert.Equal(20, Wizard.GetState(CharacterAttribute.Attack));
         Run("frames 20");
         Assert.Null(Find("UI/EffectsPanel/AttackEffect(Clone)"));
         Assert.Equal(10, Wizard.GetState(CharacterAttribute.Attack));
 
-        Run("set Character Transform.position (15,1)", "frames 2", "load 3", "frames 2");
+        Place(15, frames: 2);
+        Run("load 3", "frames 2");
         Assert.False(Find("BossKey1").activeSelf);
         Assert.True(Find("BossKey2").activeSelf);
     }
@@ -75,15 +77,17 @@ public class TownTests : GameTest
     public void LevelExitOpensWithTheLevelKeyThenLoadsTheNextScene()
     {
         Begin();
-        Run("load 2", "frames 2", "set Character Transform.position (125,1)", "frames 60");
+        Run("load 2", "frames 2");
+        Place(125, frames: 60);
         AudioSource sound = Get<AudioSource>("SoundManager");
         Assert.False(sound.isPlaying);
         Run("click LevelExit/Canvas/UseButton");
         Assert.True(sound.isPlaying);
         Assert.False(Get<LevelExit>("LevelExit/Door").IsOpened);
-        Run("set Character Transform.position (122,1)", "frames 2");
+        Place(122, frames: 2);
         Assert.True(Bag.HasLevelKey);
-        Run("set Character Transform.position (125,1)", "frames 2", "click LevelExit/Canvas/UseButton");
+        Place(125, frames: 2);
+        Run("click LevelExit/Canvas/UseButton");
         Assert.True(Get<LevelExit>("LevelExit/Door").IsOpened);
         Assert.False(Bag.HasLevelKey);
         Run("click LevelExit/Canvas/UseButton", "frames 300");
@@ -112,8 +116,9 @@ public class TownTests : GameTest
         Assert.Equal(56, Find("Character").transform.position.x, 1);
         Assert.Equal(1, Get<SpriteRenderer>("Character/Sprite").color.a);
 
-        Run("set Portal/Door Portal.Mode Location", "set Portal/Door Portal.location (40,1)",
-            "set Character Transform.position (36,1)", "frames 2", "click Portal/Canvas/UseButton", "frames 200");
+        Run("set Portal/Door Portal.Mode Location", "set Portal/Door Portal.location (40,1)");
+        Place(36, frames: 2);
+        Run("click Portal/Canvas/UseButton", "frames 200");
         Assert.Equal(40, Find("Character").transform.position.x, 1);
     }
 

@@ -1,20 +1,11 @@
 // Jobs 14 (traps), 15 (moving platforms) and 21 (scene helpers) in the traps scene (4), through the
 // start's commands.
-using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class TrapsTests : GameTest
 {
-    private static Character Wizard { get { return Get<Character>("Character"); } }
-
-    private void At(string x, string y = "1")
-    {
-        Run("set Character Transform.position (" + x + "," + y + ")");
-    }
-
     private static float Flame(string control)
     {
         return Get<SpriteRenderer>("Flametrap" + control + "/Flame").color.a;
@@ -25,10 +16,10 @@ public class TrapsTests : GameTest
     {
         Begin();
         Run("load 4");
-        At("8");
+        Place(8);
         Run("frames 2");
         Assert.Equal("ThornsShown", Get<SpriteRenderer>("HiddenThorns").sprite.name);
-        At("12");
+        Place(12);
         Run("frames 50");
         Assert.Equal("ThornsShown", Get<SpriteRenderer>("HiddenThorns").sprite.name);
         Assert.Equal(95, Wizard.Health);
@@ -36,7 +27,7 @@ public class TrapsTests : GameTest
         Assert.Equal("HiddenThorns", Get<SpriteRenderer>("HiddenThorns").sprite.name);
         Run("frames 150");
         Assert.Equal(90, Wizard.Health);
-        At("94");
+        Place(94);
         Run("frames 2");
         Assert.True(Wizard.isDead);
     }
@@ -49,21 +40,21 @@ public class TrapsTests : GameTest
         Assert.Equal(new[] { 0f, 1, 0, 1 }, new[] { Flame("TIMER"), Flame("SWITCH"), Flame("TRIGGER"), Flame("VARIABLE") });
         Run("frames 50");
         Assert.Equal(1, Flame("TIMER"));
-        At("16");
+        Place(16);
         Run("frames 2");
         Assert.Equal(75, Wizard.Health);
         Run("frames 180");
         Assert.Equal(0, Flame("TIMER"));
 
-        At("19");
+        Place(19);
         Run("frames 2", "click FlameSwitch/Canvas/UseButton");
-        At("32");
+        Place(32);
         Run("frames 2", "click ParamSwitch/Canvas/UseButton");
-        At("27");
+        Place(27);
         Run("frames 40");
         Assert.Equal(new[] { 0f, 1, 0 }, new[] { Flame("SWITCH"), Flame("TRIGGER"), Flame("VARIABLE") });
         Assert.True(Get<BoolParam>("FlameParam").Value);
-        At("24");
+        Place(24);
         Run("frames 40");
         Assert.Equal(0, Flame("TRIGGER"));
     }
@@ -73,13 +64,13 @@ public class TrapsTests : GameTest
     {
         Begin();
         Run("load 4");
-        At("44");
+        Place(44);
         Run("frames 2");
         float health = Wizard.Health;
         Assert.True(health < 100);
         Assert.Equal(2, Get<LineRenderer>("LaserRay").positions[1].y);
 
-        At("40");
+        Place(40);
         Run("frames 2", "click LaserSwitch/Canvas/UseButton", "frames 150");
         Assert.Equal(new Vector3(44, 3, -10), Find("Main Camera").transform.position);
         Assert.Equal(1.5f, Get<tk2dCamera>("Main Camera").ZoomFactor);
@@ -88,7 +79,7 @@ public class TrapsTests : GameTest
         Assert.Equal(1, Get<tk2dCamera>("Main Camera").ZoomFactor);
         Assert.True(Get<CameraFollow>("Main Camera").enabled && Find("UI").activeSelf);
 
-        At("44");
+        Place(44);
         Run("frames 10");
         Assert.Equal(health, Wizard.Health);
     }
@@ -103,7 +94,7 @@ public class TrapsTests : GameTest
         Assert.Equal(Find("Flameline").transform.position.y + 4.514129f, Get<CameraFollow>("Main Camera").minY);
         Assert.Equal(Get<CameraFollow>("Main Camera").minY, Find("Main Camera").transform.position.y, 2);
         Run("set Flameline Transform.position (107,1.5)");
-        At("107");
+        Place(107);
         Run("frames 2");
         Assert.True(Wizard.isDead);
     }
@@ -113,14 +104,14 @@ public class TrapsTests : GameTest
     {
         Begin();
         Run("load 4");
-        At("52");
+        Place(52);
         Run("frames 30");
         Assert.True(Active("StalactitePool") > 0 && Active("RocksPool") > 0);
         Vector3 shake = Find("Earthquake").transform.position;
         Run("frames 1");
         Assert.NotEqual(shake, Find("Earthquake").transform.position);
 
-        At("60");
+        Place(60);
         Run("frames 1");
         shake = Find("Earthquake").transform.position;
         Run("frames 200");
@@ -140,7 +131,7 @@ public class TrapsTests : GameTest
     {
         Begin();
         Run("load 4");
-        At("62", "2.6");
+        Place(62, 2.6f);
         Run("frames 20");
         Transform platform = Find("PlatformH").transform;
         AudioSource audio = Get<AudioSource>("PlatformH");
@@ -160,7 +151,7 @@ public class TrapsTests : GameTest
     {
         Begin();
         Run("load 4");
-        At("72", "2.6");
+        Place(72, 2.6f);
         Run("frames 100");
         Assert.Equal(3.5f, Find("PlatformV").transform.position.y);
         Run("frames 60");
@@ -188,19 +179,18 @@ public class TrapsTests : GameTest
         Assert.Equal(0.5f, Get<RaycastCharacterController2D>("Character").TimeDivider);
         Assert.Equal(0.5f, Get<SpriteRenderer>("Torch").materials[0].GetFloat("_Smooth"));
 
-        At(Find("Ticket(Clone)").transform.position.x.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        Place(Find("Ticket(Clone)").transform.position.x);
         Run("frames 2");
         Assert.NotNull(Find("Character/PickupFlash(Clone)"));
         Run("frames 70");
         Assert.Null(Find("Character/PickupFlash(Clone)"));
 
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        At("40");
-        Run("frames 60", "touch LaserSwitch/Canvas/UseButton down");
-        Console.SetOut(console);
-        Assert.Contains("Pointer down", log.ToString());
+        string log = Log(() =>
+        {
+            Place(40);
+            Run("frames 60", "touch LaserSwitch/Canvas/UseButton down");
+        });
+        Assert.Contains("Pointer down", log);
         Assert.Equal(1, Get<Image>("LaserSwitch/Canvas/UseButton").color.a);
         Assert.False(Get<Animator>("LaserSwitch/Canvas/UseButton").enabled);
     }
