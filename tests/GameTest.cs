@@ -34,6 +34,7 @@ public abstract class GameTest : IDisposable
     }
 
     protected static Character Wizard { get { return Get<Character>("Character"); } }
+    protected static Inventory Bag { get { return Get<Inventory>("Character"); } }
 
     /// <summary>Puts the wizard at (x, y) (an Inspector edit), then runs that many frames.</summary>
     protected void Place(float x, float y = 1, int frames = 0)

@@ -1,5 +1,5 @@
 // Jobs 2–8 on the enemies level (scene 2; 5 with DisableInvul): HUD, moving, shooting, enemies,
-// the bat, level up and talents, damage and death.
+// the bat, level up and talents, damage and death, the level key and exit.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -265,5 +265,26 @@ public class LevelTests : GameTest
         Run("frames 150");
         Assert.False(Wizard.IsInvul());
         Assert.True(Wizard.Health < 100 - 2 * 8.75f / 5);
+    }
+
+    [Fact]
+    public void LevelExitOpensWithTheLevelKeyThenLoadsTheNextScene()
+    {
+        Begin();
+        Run("load 2", "frames 2");
+        Place(125, frames: 60);
+        AudioSource sound = Get<AudioSource>("SoundManager");
+        Assert.False(sound.isPlaying);
+        Run("click LevelExit/Canvas/UseButton");
+        Assert.True(sound.isPlaying);
+        Assert.False(Get<LevelExit>("LevelExit/Door").IsOpened);
+        Place(122, frames: 2);
+        Assert.True(Bag.HasLevelKey);
+        Place(125, frames: 2);
+        Run("click LevelExit/Canvas/UseButton");
+        Assert.True(Get<LevelExit>("LevelExit/Door").IsOpened);
+        Assert.False(Bag.HasLevelKey);
+        Run("click LevelExit/Canvas/UseButton", "frames 300");
+        Assert.Contains("scene 3 loaded", Output.ToString());
     }
 }

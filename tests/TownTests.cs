@@ -5,8 +5,6 @@ using Xunit;
 
 public class TownTests : GameTest
 {
-    private static Inventory Bag { get { return Get<Inventory>("Character"); } }
-
     private static int Count(Inventory.E_ITEM item)
     {
         return Bag.GetItemCount(item);
@@ -71,27 +69,6 @@ public class TownTests : GameTest
         Assert.DoesNotContain("scene 6 loaded", Output.ToString());
         Run("click BossDoor/Canvas/UseButton", "frames 300");
         Assert.Contains("scene 6 loaded", Output.ToString());
-    }
-
-    [Fact]
-    public void LevelExitOpensWithTheLevelKeyThenLoadsTheNextScene()
-    {
-        Begin();
-        Run("load 2", "frames 2");
-        Place(125, frames: 60);
-        AudioSource sound = Get<AudioSource>("SoundManager");
-        Assert.False(sound.isPlaying);
-        Run("click LevelExit/Canvas/UseButton");
-        Assert.True(sound.isPlaying);
-        Assert.False(Get<LevelExit>("LevelExit/Door").IsOpened);
-        Place(122, frames: 2);
-        Assert.True(Bag.HasLevelKey);
-        Place(125, frames: 2);
-        Run("click LevelExit/Canvas/UseButton");
-        Assert.True(Get<LevelExit>("LevelExit/Door").IsOpened);
-        Assert.False(Bag.HasLevelKey);
-        Run("click LevelExit/Canvas/UseButton", "frames 300");
-        Assert.Contains("scene 3 loaded", Output.ToString());
     }
 
     [Fact]
