@@ -36,11 +36,8 @@ public static partial class Scenes
         Add<Pathfinding.Seeker>(bat.gameObject);
         ClipEvents(bat, (2, 1, "DestroyObject")).LostDistance = 10;
 
-        GameObject key = Obj("LevelKey", null, 122, 0.25f);
-        Sprite(key, 0.5f, 0.5f);
-        Box(key, 0.5f, 0.5f, true);
-        Add<LevelKey>(key, k => { k.myTransform = key.transform; k.Floor = FloorMask; });
-        Usable<LevelExit>("LevelExit", 125, 1, 2).ClosedDoor = UnityEngine.Sprite.Create("ClosedDoor", 1, 2);
+        Pickup<LevelKey>(Obj("LevelKey", null, 122, 0.25f));
+        Usable<LevelExit>("LevelExit", 125, width: 1).ClosedDoor = UnityEngine.Sprite.Create("ClosedDoor", 1, 2);
 
         Solid("Pillar", 128, 0.75f, 0.5f, 1.5f);
         GameObject gun = Obj("WallGun", null, 131.5f, 1);
@@ -89,17 +86,5 @@ public static partial class Scenes
         Animator animator = script.GetComponent<Animator>();
         foreach (var e in events) animator.AddClipEvent("State", e.state, e.seconds, e.method);
         return script;
-    }
-
-    /// <summary>An Interactable (a door...): a group holding the object and its sibling "Canvas" with a hidden "UseButton".</summary>
-    internal static T Usable<T>(string name, float x, float width, float height) where T : Interactable
-    {
-        GameObject group = Obj(name, null, x, height / 2);
-        GameObject door = Obj("Door", group.transform);
-        Sprite(door, width, height);
-        Box(door, width, height, true);
-        GameObject canvas = Obj("Canvas", group.transform);
-        Button("UseButton", canvas.transform).gameObject.SetActive(false);
-        return Sounds(Add<T>(door));
     }
 }

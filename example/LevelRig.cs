@@ -1,6 +1,7 @@
 // The rig every level (2–21) shares: game master, sound, camera, pools, the HUD canvas "UI", the
 // wizard "Character" and a floor with walls. Scenes lay their content along the floor (x 0..length,
 // top at y 0); the wizard starts at (2, 1).
+using System;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,8 +20,6 @@ public static partial class Scenes
 
     private static Rig LevelRig(int index, float floorLength)
     {
-        Physics2D.IgnoreLayerCollision(ZoneLayer, ShotLayer);
-        Physics2D.IgnoreLayerCollision(ShotLayer, ShotLayer);
         Rig rig = new Rig();
         rig.GameMaster = Obj("GameMaster");
         Add<GameMaster>(rig.GameMaster, g => g.LevelName = "Stage " + ((index - 2) / 5 + 1) + "-" + ((index - 2) % 5 + 1));
@@ -28,10 +27,7 @@ public static partial class Scenes
         GameObject lootAnimation = Obj("LootAnimation", rig.GameMaster.transform);
         TeleportAnimation(lootAnimation);
         Add<AudioSource>(lootAnimation).clip = Clip("loot");
-        GameObject bottle = Prefab(Obj("HPBottleLoot"));
-        Sprite(bottle, 0.5f, 0.5f);
-        Box(bottle, 0.5f, 0.5f, true);
-        Add<InstHPBottle>(bottle, b => { b.myTransform = bottle.transform; b.Floor = FloorMask; });
+        GameObject bottle = Pickup<InstHPBottle>(Prefab(Obj("HPBottleLoot"))).gameObject;
         Add<LootSystem>(rig.GameMaster, l =>
         {
             l.LootTable = new[] { new LootSystem.Loot { Item = bottle, Chance = 50, YOffset = 0.5f } };
@@ -107,6 +103,34 @@ public static partial class Scenes
         Add<Animator>(impact).AddClipEvent(null, 0, 1.5f, "OnAnimationDone");
         Add<RockImpactDestroy>(impact);
         Pool("RocksPool", Prefab(rock), size, zone);
+    }
+
+    /// <summary>
+    /// A pickup on the object: a small trigger with the item script, falling to the floor. With a pickup
+    /// animation (shown on the wizard when taken) it also gets an Animator, which stops it on landing.
+    /// </summary>
+    internal static T Pickup<T>(GameObject go, GameObject animation = null, Action<T> init = null) where T : PickableItem
+    {
+        Sprite(go, 0.5f, 0.5f);
+        Box(go, 0.5f, 0.5f, true);
+        if (animation != null) Add<Animator>(go);
+        return Add<T>(go, p => { p.myTransform = go.transform; p.Floor = FloorMask; p.PickupAnimation = animation; init?.Invoke(p); });
+    }
+
+    /// <summary>
+    /// An Interactable (a door, a lever...): a group holding the object "Door", a trigger on the zone
+    /// layer (shots pass it), and its sibling "Canvas" with the hidden "UseButton" it shows on entry.
+    /// </summary>
+    internal static T Usable<T>(string name, float x, Action<T> init = null, float width = 2) where T : Interactable
+    {
+        Transform group = Obj(name, null, x, 1).transform;
+        GameObject use = Button("UseButton", Obj("Canvas", group).transform).gameObject;
+        use.GetComponent<Image>().color = new Color(1, 1, 1, 0);
+        Add<Animator>(use).AddClipEvent(null, 0, 0.3f, "AnimationEnded");
+        Add<StopAnimation>(use);
+        Add<TouchButton>(use);
+        use.SetActive(false);
+        return Sounds(Add(Trigger("Door", 0, 0, width, 2, group), init));
     }
 
     /// <summary>A projectile prefab: a small trigger with the shot script (and its PooledObject).</summary>

@@ -72,7 +72,7 @@ public static partial class Scenes
 
         Switch portalSwitch = Lever("PortalSwitch", 77, s => s.CanBeOff = true);
         Transform exit = Obj("PortalExit", null, 98, 1).transform;
-        Portal portal = Interactive<Portal>("Portal", 80, p =>
+        Portal portal = Usable<Portal>("Portal", 80, p =>
         {
             p.target = exit;
             p.IsActive = false;
@@ -88,10 +88,10 @@ public static partial class Scenes
         Add<DestroyAfterAnim>(flash);
         Add<Spawner>(Obj("Spawner", null, 87, 1), s => s.Objects = new[]
         {
-            Spawnable(Pickup<Ticket>("Ticket", flash)),
-            Spawnable(Pickup<BossKey>("BossKey1", flash, k => k.Part = 1)),
-            Spawnable(Pickup<BossKey>("BossKey2", flash, k => k.Part = 2)),
-            Spawnable(Pickup<BossKey>("BossKey3", flash, k => k.Part = 3)),
+            Spawnable(Pickup<Ticket>(Prefab(Obj("Ticket")), flash)),
+            Spawnable(Pickup<BossKey>(Prefab(Obj("BossKey1")), flash, k => k.Part = 1)),
+            Spawnable(Pickup<BossKey>(Prefab(Obj("BossKey2")), flash, k => k.Part = 2)),
+            Spawnable(Pickup<BossKey>(Prefab(Obj("BossKey3")), flash, k => k.Part = 3)),
         });
 
         Add<Thorns>(Trigger("Thorns", 94, 0.5f, 1, 1));
@@ -128,22 +128,9 @@ public static partial class Scenes
         Add<Flametrap>(trap, t => { t.ControlledBy = control; init?.Invoke(t); });
     }
 
-    /// <summary>An Interactable beside its sibling "Canvas" with the use button it shows on entry.</summary>
-    private static T Interactive<T>(string name, float x, Action<T> init) where T : Interactable
-    {
-        Transform group = Obj(name, null, x, 0).transform;
-        GameObject use = SceneKit.Button("UseButton", Obj("Canvas", group).transform).gameObject;
-        use.GetComponent<UnityEngine.UI.Image>().color = new Color(1, 1, 1, 0);
-        Add<Animator>(use).AddClipEvent(null, 0, 0.3f, "AnimationEnded");
-        Add<StopAnimation>(use);
-        Add<TouchButton>(use);
-        use.SetActive(false);
-        return Add(Trigger(typeof(T).Name, 0, 1, 2, 2, group), init);
-    }
-
     private static Switch Lever(string name, float x, Action<Switch> init)
     {
-        return Interactive<Switch>(name, x, s =>
+        return Usable<Switch>(name, x, s =>
         {
             s.OnImage = UnityEngine.Sprite.Create("LeverOn", 1, 1);
             s.OffImage = UnityEngine.Sprite.Create("LeverOff", 1, 1);
@@ -170,18 +157,8 @@ public static partial class Scenes
         Add(platform, init);
     }
 
-    private static GameObject Pickup<T>(string name, GameObject flash, Action<T> init = null) where T : PickableItem
+    private static Spawner.SpawnObject Spawnable(Component prefab)
     {
-        GameObject go = Prefab(Obj(name));
-        Sprite(go, 0.5f, 0.5f);
-        Box(go, 0.5f, 0.5f, true);
-        Add<Animator>(go);
-        Add<T>(go, p => { p.myTransform = go.transform; p.Floor = FloorMask; p.PickupAnimation = flash; init?.Invoke(p); });
-        return go;
-    }
-
-    private static Spawner.SpawnObject Spawnable(GameObject prefab)
-    {
-        return new Spawner.SpawnObject { Prefab = prefab, Enabled = true };
+        return new Spawner.SpawnObject { Prefab = prefab.gameObject, Enabled = true };
     }
 }
