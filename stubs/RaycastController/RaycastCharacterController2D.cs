@@ -352,24 +352,13 @@ public class RaycastCharacterController2D : MonoBehaviour
     /// </summary>
     private void SetParentKeepingScale(Transform parent)
     {
-        Vector3 worldScale = WorldScale(transform);
+        Vector3 worldScale = transform.lossyScale;
         transform.SetParent(parent);
-        Vector3 parentScale = parent != null ? WorldScale(parent) : new Vector3(1f, 1f, 1f);
+        Vector3 parentScale = parent != null ? parent.lossyScale : new Vector3(1f, 1f, 1f);
         transform.localScale = new Vector3(
             parentScale.x != 0f ? worldScale.x / parentScale.x : worldScale.x,
             parentScale.y != 0f ? worldScale.y / parentScale.y : worldScale.y,
             parentScale.z != 0f ? worldScale.z / parentScale.z : worldScale.z);
-    }
-
-    private static Vector3 WorldScale(Transform t)
-    {
-        Vector3 scale = new Vector3(1f, 1f, 1f);
-        for (; t != null; t = t.parent)
-        {
-            Vector3 s = t.localScale;
-            scale = new Vector3(scale.x * s.x, scale.y * s.y, scale.z * s.z);
-        }
-        return scale;
     }
 
     private RayResult ProbeGround(float distance)

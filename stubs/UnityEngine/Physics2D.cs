@@ -50,19 +50,6 @@ namespace UnityEngine
             t = 0;
             return false;
         }
-
-        /// <summary>World scale from the local scales up the parent chain (rotation ignored).</summary>
-        internal void WorldScale(out float sx, out float sy)
-        {
-            sx = 1;
-            sy = 1;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                Vector3 s = t.localScale;
-                sx *= s.x;
-                sy *= s.y;
-            }
-        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -85,13 +72,12 @@ namespace UnityEngine
 
         internal override void GetAabb(out float minX, out float minY, out float maxX, out float maxY)
         {
-            float sx, sy;
-            WorldScale(out sx, out sy);
+            Vector3 scale = transform.lossyScale;
             Vector3 p = transform.position;
-            float cx = p.x + _center.x * sx;
-            float cy = p.y + _center.y * sy;
-            float hx = Math.Abs(_size.x * sx) * 0.5f;
-            float hy = Math.Abs(_size.y * sy) * 0.5f;
+            float cx = p.x + _center.x * scale.x;
+            float cy = p.y + _center.y * scale.y;
+            float hx = Math.Abs(_size.x * scale.x) * 0.5f;
+            float hy = Math.Abs(_size.y * scale.y) * 0.5f;
             minX = cx - hx;
             maxX = cx + hx;
             minY = cy - hy;
@@ -125,12 +111,11 @@ namespace UnityEngine
 
         internal void GetCircle(out float cx, out float cy, out float r)
         {
-            float sx, sy;
-            WorldScale(out sx, out sy);
+            Vector3 scale = transform.lossyScale;
             Vector3 p = transform.position;
-            cx = p.x + _center.x * sx;
-            cy = p.y + _center.y * sy;
-            r = Math.Abs(_radius) * Math.Max(Math.Abs(sx), Math.Abs(sy));
+            cx = p.x + _center.x * scale.x;
+            cy = p.y + _center.y * scale.y;
+            r = Math.Abs(_radius) * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
         }
 
         internal override void GetAabb(out float minX, out float minY, out float maxX, out float maxY)
@@ -176,10 +161,10 @@ namespace UnityEngine
             set { _points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
         }
 
-        private void WorldPoint(int i, float sx, float sy, Vector3 p, out float x, out float y)
+        private void WorldPoint(int i, Vector3 scale, Vector3 p, out float x, out float y)
         {
-            x = p.x + _points[i].x * sx;
-            y = p.y + _points[i].y * sy;
+            x = p.x + _points[i].x * scale.x;
+            y = p.y + _points[i].y * scale.y;
         }
 
         internal override void GetAabb(out float minX, out float minY, out float maxX, out float maxY)
@@ -189,15 +174,14 @@ namespace UnityEngine
                 base.GetAabb(out minX, out minY, out maxX, out maxY);
                 return;
             }
-            float sx, sy;
-            WorldScale(out sx, out sy);
+            Vector3 scale = transform.lossyScale;
             Vector3 p = transform.position;
             minX = minY = float.PositiveInfinity;
             maxX = maxY = float.NegativeInfinity;
             for (int i = 0; i < _points.Length; i++)
             {
                 float x, y;
-                WorldPoint(i, sx, sy, p, out x, out y);
+                WorldPoint(i, scale, p, out x, out y);
                 minX = Math.Min(minX, x);
                 maxX = Math.Max(maxX, x);
                 minY = Math.Min(minY, y);
@@ -210,15 +194,14 @@ namespace UnityEngine
             t = 0;
             if (_points == null || _points.Length < 2)
                 return false;
-            float sx, sy;
-            WorldScale(out sx, out sy);
+            Vector3 scale = transform.lossyScale;
             Vector3 p = transform.position;
             bool found = false;
             for (int i = 0; i + 1 < _points.Length; i++)
             {
                 float ax, ay, bx, by;
-                WorldPoint(i, sx, sy, p, out ax, out ay);
-                WorldPoint(i + 1, sx, sy, p, out bx, out by);
+                WorldPoint(i, scale, p, out ax, out ay);
+                WorldPoint(i + 1, scale, p, out bx, out by);
                 float ex = bx - ax;
                 float ey = by - ay;
                 float denom = dx * ey - dy * ex;

@@ -124,18 +124,6 @@ namespace UnityEngine
         {
             get { return new Bounds(transform.position, Vector3.zero); }
         }
-
-        // The scale of the transform in the world (local scales multiplied up the parents).
-        internal Vector3 WorldScale()
-        {
-            Vector3 scale = transform.localScale;
-            for (Transform t = transform.parent; t != null; t = t.parent)
-            {
-                Vector3 s = t.localScale;
-                scale = new Vector3(scale.x * s.x, scale.y * s.y, scale.z * s.z);
-            }
-            return scale;
-        }
     }
 
     public class SpriteRenderer : Renderer
@@ -152,7 +140,7 @@ namespace UnityEngine
             get
             {
                 Vector2 size = m_Sprite != null ? m_Sprite.size : new Vector2(0f, 0f);
-                Vector3 scale = WorldScale();
+                Vector3 scale = transform.lossyScale;
                 return new Bounds(transform.position,
                     new Vector3(size.x * Mathf.Abs(scale.x), size.y * Mathf.Abs(scale.y), 0f));
             }
