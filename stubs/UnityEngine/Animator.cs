@@ -30,9 +30,6 @@ namespace UnityEngine
         // Slack for float sums of frame times, so "after 1 s" fires on the 60th frame.
         private const float Epsilon = 1e-5f;
 
-        // The animators that were live and enabled at the last Tick; one missing from it is entering.
-        private static HashSet<Animator> s_Running = new HashSet<Animator>();
-
         [SerializeField] private float m_Speed = 1f;
         [SerializeField] private float m_FeetPivotActive;
         [SerializeField] private List<ClipEvent> m_ClipEvents = new List<ClipEvent>();
@@ -87,18 +84,8 @@ namespace UnityEngine
             }
             Ints[name] = value;
 
-            // The state the old value chose is left: its pending events are dropped.
-            Timers.RemoveAll(t => t.Event.Parameter == name);
-            foreach (ClipEvent clip in ClipEvents)
-            {
-                if (clip.Parameter == name && clip.Value == value)
-                {
-                    Timer timer = new Timer();
-                    timer.Event = clip;
-                    timer.Left = clip.Seconds;
-                    Timers.Add(timer);
-                }
-            }
+            // The state the old value chose is left: its pending events are dropped, the new one's start.
+            StartClips(name, value);
         }
 
         public int GetInteger(string name)
@@ -128,13 +115,21 @@ namespace UnityEngine
             return this != null && enabled && gameObject.activeInHierarchy;
         }
 
-        // The animator has just become enabled (or its object active): the on-enable clips start over.
-        private void Entered()
+        // The host calls this when the animator is enabled or its object activated: the on-enable
+        // clips start over.
+        private void OnEnable()
         {
-            Timers.RemoveAll(t => t.Event.Parameter == null);
+            StartClips(null, 0);
+        }
+
+        // Drops the pending events of the parameter (null: the on-enable clips) and starts its
+        // clips for value (for the on-enable clips, all of them).
+        private void StartClips(string parameter, int value)
+        {
+            Timers.RemoveAll(t => t.Event.Parameter == parameter);
             foreach (ClipEvent clip in ClipEvents)
             {
-                if (clip.Parameter == null)
+                if (clip.Parameter == parameter && (parameter == null || clip.Value == value))
                 {
                     Timer timer = new Timer();
                     timer.Event = clip;
@@ -183,37 +178,11 @@ namespace UnityEngine
         // on by Time.deltaTime × speed (not in playback mode), and those that run out are called.
         internal static void Tick()
         {
-            List<Animator> running = new List<Animator>();
             foreach (Animator animator in Host.Live<Animator>())
-            {
-                if (animator != null && animator.enabled)
-                {
-                    running.Add(animator);
-                }
-            }
-            foreach (Animator animator in running)
-            {
-                if (!s_Running.Contains(animator) && animator.IsRunning())
-                {
-                    animator.Entered();
-                }
-            }
-            foreach (Animator animator in running)
             {
                 if (animator.IsRunning())
                 {
                     animator.Advance();
-                }
-            }
-
-            // What is running now, after the events (which may switch animators off), is the
-            // reference for the next frame.
-            s_Running.Clear();
-            foreach (Animator animator in running)
-            {
-                if (animator.IsRunning())
-                {
-                    s_Running.Add(animator);
                 }
             }
         }
