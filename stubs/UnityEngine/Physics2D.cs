@@ -370,6 +370,8 @@ namespace UnityEngine
         {
             public readonly Collider2D A;
             public readonly Collider2D B;
+            // Whether the pair overlapped at the last Simulate too (Stay rather than Enter).
+            public bool Continues;
 
             public Pair(Collider2D a, Collider2D b)
             {
@@ -393,8 +395,8 @@ namespace UnityEngine
             }
         }
 
+        // The pairs that overlapped at the last Simulate, in the order their messages went out.
         private static List<Pair> s_Pairs = new List<Pair>();
-        private static HashSet<Pair> s_PairSet = new HashSet<Pair>(new PairComparer());
 
         /// <summary>
         /// Moves the bodies by their velocities, then sends the trigger messages. Unlike Unity, a
@@ -439,14 +441,17 @@ namespace UnityEngine
                 }
             }
 
-            HashSet<Pair> overlapSet = new HashSet<Pair>(overlapping, new PairComparer());
+            // What is left of the last frame's pairs once the overlapping ones are taken out has ended.
+            HashSet<Pair> ended = new HashSet<Pair>(s_Pairs, new PairComparer());
+            foreach (Pair p in overlapping)
+                p.Continues = ended.Remove(p);
 
             // Ended pairs: Exit to each side while both objects are still active and not destroyed
             // (a disabled collider or separation ends a pair with Exit); a side that was destroyed or
             // deactivated drops the pair silently, as in Unity 5.
             foreach (Pair p in s_Pairs)
             {
-                if (overlapSet.Contains(p))
+                if (!ended.Contains(p))
                     continue;
                 if (ObjectLive(p.A) && ObjectLive(p.B))
                     Host.SendToScripts(p.A.gameObject, "OnTriggerExit2D", p.B);
@@ -457,21 +462,18 @@ namespace UnityEngine
             // Started pairs get Enter, continuing ones Stay. A message may change the scene, so each
             // pair is checked again just before it is sent; one that is no longer live is dropped.
             List<Pair> kept = new List<Pair>();
-            HashSet<Pair> keptSet = new HashSet<Pair>(new PairComparer());
             foreach (Pair p in overlapping)
             {
                 if (!PairLive(p))
                     continue;
-                string message = s_PairSet.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D";
+                string message = p.Continues ? "OnTriggerStay2D" : "OnTriggerEnter2D";
                 kept.Add(p);
-                keptSet.Add(p);
                 Host.SendToScripts(p.A.gameObject, message, p.B);
                 if (PairLive(p))
                     Host.SendToScripts(p.B.gameObject, message, p.A);
             }
 
             s_Pairs = kept;
-            s_PairSet = keptSet;
         }
 
         private static bool ObjectLive(Collider2D c)
