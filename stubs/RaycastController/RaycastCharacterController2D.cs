@@ -128,7 +128,11 @@ public class RaycastCharacterController2D : MonoBehaviour
         {
             return grounded;
         }
-        return ProbeGround(groundCheckDistance + Mathf.Max(0f, extraDistance)).hit;
+        if (box == null)
+        {
+            box = GetComponent<BoxCollider2D>();
+        }
+        return CastVertical(box.bounds, 0f, -1f, groundCheckDistance + Mathf.Max(0f, extraDistance)).hit;
     }
 
     public void ForceSetCharacterState(CharacterState newState)
@@ -274,23 +278,11 @@ public class RaycastCharacterController2D : MonoBehaviour
 
         // Standing still still casts down, so the ground is found every frame.
         float dirY = dy > 0f ? 1f : -1f;
-        float lengthY = Mathf.Abs(dy) + skinWidth;
-        float originY = dirY > 0f ? b.max.y - skinWidth : b.min.y + skinWidth;
-        Collider2D hitY = null;
         dropColliderSeen = false;
-        for (int i = 0; i < rays; i++)
+        RayResult hitY = CastVertical(b, dx, dirY, Mathf.Abs(dy));
+        if (hitY.hit)
         {
-            float x = Mathf.Lerp(b.min.x + skinWidth, b.max.x - skinWidth, i / (float)(rays - 1)) + dx;
-            RayResult hit = Cast(new Vector2(x, originY), new Vector2(0f, dirY), lengthY, dirY < 0f);
-            if (hit.hit)
-            {
-                lengthY = hit.distance;
-                hitY = hit.collider;
-            }
-        }
-        if (hitY != null)
-        {
-            dy = (lengthY - skinWidth) * dirY;
+            dy = (hitY.distance - skinWidth) * dirY;
             velocity.y = 0f;
         }
         if (dropCollider != null && (dirY > 0f || !dropColliderSeen))
@@ -299,8 +291,8 @@ public class RaycastCharacterController2D : MonoBehaviour
             dropCollider = null;
         }
 
-        grounded = dirY < 0f && hitY != null;
-        groundCollider = grounded ? hitY : null;
+        grounded = dirY < 0f && hitY.hit;
+        groundCollider = grounded ? hitY.collider : null;
 
         Vector3 p = transform.position;
         transform.position = new Vector3(p.x + dx, p.y + dy, p.z);
@@ -361,21 +353,23 @@ public class RaycastCharacterController2D : MonoBehaviour
             parentScale.z != 0f ? worldScale.z / parentScale.z : worldScale.z);
     }
 
-    private RayResult ProbeGround(float distance)
+    /// <summary>
+    /// The nearest hit of the rays cast up (dirY 1) or down (-1) from the box b, shifted sideways by
+    /// dx, reaching distance past the skin; each ray reaches only as far as the nearest hit so far.
+    /// </summary>
+    private RayResult CastVertical(Bounds b, float dx, float dirY, float distance)
     {
-        if (box == null)
-        {
-            box = GetComponent<BoxCollider2D>();
-        }
-        Bounds b = box.bounds;
         int rays = Mathf.Max(2, raysPerSide);
+        float originY = dirY > 0f ? b.max.y - skinWidth : b.min.y + skinWidth;
         RayResult nearest = new RayResult();
+        float length = distance + skinWidth;
         for (int i = 0; i < rays; i++)
         {
-            float x = Mathf.Lerp(b.min.x + skinWidth, b.max.x - skinWidth, i / (float)(rays - 1));
-            RayResult hit = Cast(new Vector2(x, b.min.y + skinWidth), new Vector2(0f, -1f), skinWidth + distance, true);
-            if (hit.hit && (!nearest.hit || hit.distance < nearest.distance))
+            float x = Mathf.Lerp(b.min.x + skinWidth, b.max.x - skinWidth, i / (float)(rays - 1)) + dx;
+            RayResult hit = Cast(new Vector2(x, originY), new Vector2(0f, dirY), length, dirY < 0f);
+            if (hit.hit)
             {
+                length = hit.distance;
                 nearest = hit;
             }
         }
