@@ -20,15 +20,11 @@ public class SkillsMenu : MonoBehaviour
     private Character character;
     private Skills skills;
 
-    // Free points left on screen and the points moved into each skill since Init.
+    // Free points left on screen and the points moved into each skill since Init, by the indexes below.
     private int freePoints;
-    private int health;
-    private int mana;
-    private int attack;
-    private int defence;
-    private int castSpeed;
-    private int criticalRate;
-    private int criticalPower;
+    private int[] moved = new int[7];
+
+    private const int Health = 0, Mana = 1, Attack = 2, Defence = 3, CastSpeed = 4, CriticalRate = 5, CriticalPower = 6;
 
     /// <summary>
     /// Called by Pause each time the screen opens.
@@ -39,7 +35,7 @@ public class SkillsMenu : MonoBehaviour
         skills = character.GetComponent<Skills>();
 
         freePoints = character.SkillPoints;
-        health = mana = attack = defence = castSpeed = criticalRate = criticalPower = 0;
+        System.Array.Clear(moved, 0, moved.Length);
 
         UpdateTexts();
     }
@@ -47,115 +43,51 @@ public class SkillsMenu : MonoBehaviour
     private void UpdateTexts()
     {
         SkillPointsText.text = freePoints.ToString();
-        HealthText.text = (skills.HealthSP + health).ToString();
-        ManaText.text = (skills.ManaSP + mana).ToString();
-        AttackText.text = (skills.AttackSP + attack).ToString();
-        DefenceText.text = (skills.DefenceSP + defence).ToString();
-        CastSpeedText.text = (skills.CastSpeedSP + castSpeed).ToString();
-        CriticalRateText.text = (skills.CriticalRateSP + criticalRate).ToString();
-        CriticalPowerText.text = (skills.CriticalPowerSP + criticalPower).ToString();
+        HealthText.text = (skills.HealthSP + moved[Health]).ToString();
+        ManaText.text = (skills.ManaSP + moved[Mana]).ToString();
+        AttackText.text = (skills.AttackSP + moved[Attack]).ToString();
+        DefenceText.text = (skills.DefenceSP + moved[Defence]).ToString();
+        CastSpeedText.text = (skills.CastSpeedSP + moved[CastSpeed]).ToString();
+        CriticalRateText.text = (skills.CriticalRateSP + moved[CriticalRate]).ToString();
+        CriticalPowerText.text = (skills.CriticalPowerSP + moved[CriticalPower]).ToString();
     }
 
+    public void AddHealth() { Add(Health, int.MaxValue); }
+    public void AddMana() { Add(Mana, int.MaxValue); }
+    public void AddAttack() { Add(Attack, int.MaxValue); }
+    public void AddDefence() { Add(Defence, int.MaxValue); }
+    public void AddCastSpeed() { Add(CastSpeed, int.MaxValue); }
+    public void AddCriticalRate() { Add(CriticalRate, skills.MaxCriticalRateSP - skills.CriticalRateSP); }
+    public void AddCriticalPower() { Add(CriticalPower, skills.MaxCriticalPowerSP - skills.CriticalPowerSP); }
+
     /// <summary>
-    /// Takes one free point if any is left.
+    /// Moves one free point, if any is left, into the skill; room is how many more points it may
+    /// take (the critical skills are capped).
     /// </summary>
-    private bool TakePoint()
+    private void Add(int skill, int room)
     {
-        if (freePoints <= 0)
+        if (moved[skill] >= room || freePoints <= 0)
         {
-            return false;
+            return;
         }
 
         SoundManager.Instance.Button();
         freePoints--;
-        return true;
-    }
-
-    public void AddHealth()
-    {
-        if (TakePoint())
-        {
-            health++;
-            UpdateTexts();
-        }
-    }
-
-    public void AddMana()
-    {
-        if (TakePoint())
-        {
-            mana++;
-            UpdateTexts();
-        }
-    }
-
-    public void AddAttack()
-    {
-        if (TakePoint())
-        {
-            attack++;
-            UpdateTexts();
-        }
-    }
-
-    public void AddDefence()
-    {
-        if (TakePoint())
-        {
-            defence++;
-            UpdateTexts();
-        }
-    }
-
-    public void AddCastSpeed()
-    {
-        if (TakePoint())
-        {
-            castSpeed++;
-            UpdateTexts();
-        }
-    }
-
-    public void AddCriticalRate()
-    {
-        // Capped: no point is taken once the skill holds MaxCriticalRateSP.
-        if (skills.CriticalRateSP + criticalRate >= skills.MaxCriticalRateSP)
-        {
-            return;
-        }
-
-        if (TakePoint())
-        {
-            criticalRate++;
-            UpdateTexts();
-        }
-    }
-
-    public void AddCriticalPower()
-    {
-        if (skills.CriticalPowerSP + criticalPower >= skills.MaxCriticalPowerSP)
-        {
-            return;
-        }
-
-        if (TakePoint())
-        {
-            criticalPower++;
-            UpdateTexts();
-        }
+        moved[skill]++;
+        UpdateTexts();
     }
 
     public void Apply()
     {
-        skills.HealthSP += health;
-        skills.ManaSP += mana;
-        skills.AttackSP += attack;
-        skills.DefenceSP += defence;
-        skills.CastSpeedSP += castSpeed;
-        skills.CriticalRateSP += criticalRate;
-        skills.CriticalPowerSP += criticalPower;
+        skills.HealthSP += moved[Health];
+        skills.ManaSP += moved[Mana];
+        skills.AttackSP += moved[Attack];
+        skills.DefenceSP += moved[Defence];
+        skills.CastSpeedSP += moved[CastSpeed];
+        skills.CriticalRateSP += moved[CriticalRate];
+        skills.CriticalPowerSP += moved[CriticalPower];
         character.SkillPoints = freePoints;
-        health = mana = attack = defence = castSpeed = criticalRate = criticalPower = 0;
+        System.Array.Clear(moved, 0, moved.Length);
 
         skills.Save();
         character.UpdateStates();
