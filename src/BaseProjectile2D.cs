@@ -18,20 +18,11 @@ public abstract class BaseProjectile2D : MonoBehaviour
 
     private PooledObject _pooledObject;
     private Transform _transform;
-    private bool spent;
 
     void Awake()
     {
         _pooledObject = GetComponent<PooledObject>();
         _transform = transform;
-    }
-
-    /// <summary>
-    /// The pool activates the object for each new shot, so it starts unspent.
-    /// </summary>
-    void OnEnable()
-    {
-        spent = false;
     }
 
     public void SetDirection(Vector2 dir)
@@ -62,15 +53,9 @@ public abstract class BaseProjectile2D : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        // A spent shot ignores the other contacts of the same frame.
-        if (spent)
-        {
-            return;
-        }
-
+        // Back in the pool the shot is inactive, so it gets no more contacts.
         if (OnHit(other))
         {
-            spent = true;
             _pooledObject.Destroy();
         }
     }
