@@ -128,7 +128,11 @@ public class RaycastCharacterController2D : MonoBehaviour
         {
             return grounded;
         }
-        return ProbeGround(groundCheckDistance + Mathf.Max(0f, extraDistance)).hit;
+        if (box == null)
+        {
+            box = GetComponent<BoxCollider2D>();
+        }
+        return CastVertical(box.bounds, 0f, -1f, groundCheckDistance + Mathf.Max(0f, extraDistance)).hit;
     }
 
     public void ForceSetCharacterState(CharacterState newState)
@@ -274,23 +278,11 @@ public class RaycastCharacterController2D : MonoBehaviour
 
         // Standing still still casts down, so the ground is found every frame.
         float dirY = dy > 0f ? 1f : -1f;
-        float lengthY = Mathf.Abs(dy) + skinWidth;
-        float originY = dirY > 0f ? b.max.y - skinWidth : b.min.y + skinWidth;
-        Collider2D hitY = null;
         dropColliderSeen = false;
-        for (int i = 0; i < rays; i++)
+        RayResult hitY = CastVertical(b, dx, dirY, Mathf.Abs(dy));
+        if (hitY.hit)
         {
-            float x = Mathf.Lerp(b.min.x + skinWidth, b.max.x - skinWidth, i / (float)(rays - 1)) + dx;
-            RayResult hit = Cast(new Vector2(x, originY), new Vector2(0f, dirY), lengthY, dirY < 0f);
-            if (hit.hit)
-            {
-                lengthY = hit.distance;
-                hitY = hit.collider;
-            }
-        }
-        if (hitY != null)
-        {
-            dy = (lengthY - skinWidth) * dirY;
+            dy = (hitY.distance - skinWidth) * dirY;
             velocity.y = 0f;
         }
         if (dropCollider != null && (dirY > 0f || !dropColliderSeen))
@@ -299,8 +291,8 @@ public class RaycastCharacterController2D : MonoBehaviour
             dropCollider = null;
         }
 
-        grounded = dirY < 0f && hitY != null;
-        groundCollider = grounded ? hitY : null;
+        grounded = dirY < 0f && hitY.hit;
+        groundCollider = grounded ? hitY.collider : null;
 
         Vector3 p = transform.position;
         transform.position = new Vector3(p.x + dx, p.y + dy, p.z);
@@ -352,41 +344,32 @@ public class RaycastCharacterController2D : MonoBehaviour
     /// </summary>
     private void SetParentKeepingScale(Transform parent)
     {
-        Vector3 worldScale = WorldScale(transform);
+        Vector3 worldScale = transform.lossyScale;
         transform.SetParent(parent);
-        Vector3 parentScale = parent != null ? WorldScale(parent) : new Vector3(1f, 1f, 1f);
+        Vector3 parentScale = parent != null ? parent.lossyScale : new Vector3(1f, 1f, 1f);
         transform.localScale = new Vector3(
             parentScale.x != 0f ? worldScale.x / parentScale.x : worldScale.x,
             parentScale.y != 0f ? worldScale.y / parentScale.y : worldScale.y,
             parentScale.z != 0f ? worldScale.z / parentScale.z : worldScale.z);
     }
 
-    private static Vector3 WorldScale(Transform t)
+    /// <summary>
+    /// The nearest hit of the rays cast up (dirY 1) or down (-1) from the box b, shifted sideways by
+    /// dx, reaching distance past the skin; each ray reaches only as far as the nearest hit so far.
+    /// </summary>
+    private RayResult CastVertical(Bounds b, float dx, float dirY, float distance)
     {
-        Vector3 scale = new Vector3(1f, 1f, 1f);
-        for (; t != null; t = t.parent)
-        {
-            Vector3 s = t.localScale;
-            scale = new Vector3(scale.x * s.x, scale.y * s.y, scale.z * s.z);
-        }
-        return scale;
-    }
-
-    private RayResult ProbeGround(float distance)
-    {
-        if (box == null)
-        {
-            box = GetComponent<BoxCollider2D>();
-        }
-        Bounds b = box.bounds;
         int rays = Mathf.Max(2, raysPerSide);
+        float originY = dirY > 0f ? b.max.y - skinWidth : b.min.y + skinWidth;
         RayResult nearest = new RayResult();
+        float length = distance + skinWidth;
         for (int i = 0; i < rays; i++)
         {
-            float x = Mathf.Lerp(b.min.x + skinWidth, b.max.x - skinWidth, i / (float)(rays - 1));
-            RayResult hit = Cast(new Vector2(x, b.min.y + skinWidth), new Vector2(0f, -1f), skinWidth + distance, true);
-            if (hit.hit && (!nearest.hit || hit.distance < nearest.distance))
+            float x = Mathf.Lerp(b.min.x + skinWidth, b.max.x - skinWidth, i / (float)(rays - 1)) + dx;
+            RayResult hit = Cast(new Vector2(x, originY), new Vector2(0f, dirY), length, dirY < 0f);
+            if (hit.hit)
             {
+                length = hit.distance;
                 nearest = hit;
             }
         }
