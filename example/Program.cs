@@ -15,7 +15,7 @@ public static class Program
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
             if (!Execute(line, Console.Out)) break;
-        PlayerPrefs.Save();
+        Host.Quit();
     }
 
     /// <summary>Registers the scene list and loads scene 0.</summary>

@@ -65,6 +65,8 @@ public class MenuTests : GameTest
     public void SavedProgressShowsInTheMenuOfTheNextRun()
     {
         Begin(("doors", 0b110111), ("Keys", 0b1010));
+        Run("load 2", "frames 1", "set Character Inventory.Money 700");
+        Host.Quit();
         Host.Reset();
         Program.Start(Output);
         Run("frames 1", "click Canvas/MainMenu/Continue", "click Canvas/StageSelect/Stage2", "frames 1");
@@ -79,5 +81,6 @@ public class MenuTests : GameTest
         Assert.True(Find(Menu + "LevelSelect_1/Level3/KeyBlack").activeSelf);
         Assert.Equal(1, Get<Animator>(Menu + "LevelSelect_1/Level5").GetInteger("State"));
         Assert.Equal(3, Get<Inventory>("MainMenu").GetItemCount(Inventory.E_ITEM.PHOENIX));
+        Assert.Equal(700, Get<Inventory>("MainMenu").Money);
     }
 }

@@ -155,6 +155,19 @@ namespace UnityEngine
             SceneLoaded?.Invoke(index);
         }
 
+        /// <summary>
+        /// Ends the run as Unity does on quit: every loaded object (kept ones too) gets OnDisable, then
+        /// OnDestroy, and only then are PlayerPrefs saved.
+        /// </summary>
+        public static void Quit()
+        {
+            QuitRequested = true;
+            foreach (GameObject go in SceneObjects())
+                if (go.transform.parent == null) Sleep(go);
+            foreach (GameObject go in SceneObjects()) DestroyNow(go);
+            PlayerPrefs.Save();
+        }
+
         public static void Frames(int count)
         {
             for (int i = 0; i < count && !QuitRequested; i++) Frame();
