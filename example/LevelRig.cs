@@ -163,10 +163,11 @@ public static partial class Scenes
         ui.Level = Text("Level", bars);
         Add<ScoreCounter>(Obj("Money", canvas.transform));
 
+        // The pause menu hides "Touch Controlls"; the Pause button beside it stays, to resume.
+        Add<TouchControls>(canvas);
         GameObject touch = Obj("Touch Controlls", canvas.transform);
-        Add<TouchControls>(touch);
-        foreach (string button in new[] { "Backward", "Forward", "Jump", "Fire", "Pause" }) Image(button, touch.transform);
-
+        foreach (string button in new[] { "Backward", "Forward", "Jump", "Fire" }) Image(button, touch.transform);
+        Image("PauseButton", canvas.transform);
 
         Add<EffectsPanel>(Obj("EffectsPanel", canvas.transform));
         Add<BloodedScreen>(Image("BloodedScreen", canvas.transform).gameObject);

@@ -2,10 +2,11 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// The on-screen buttons. A finger pressed or lifted on the child named Backward, Forward, Jump or
-/// Fire raises the matching Down/Up event; a finger lifted from Pause raises OnPauseClicked unless
-/// the pause is blocked. The children carry no handler of their own, so their pointer events reach
-/// this component on their parent.
+/// The on-screen buttons, on the HUD canvas. A finger pressed or lifted on Backward, Forward, Jump or
+/// Fire (under "Touch Controlls", which the pause menu hides) raises the matching Down/Up event; a
+/// finger lifted from PauseButton (beside them, so it stays on screen while paused) raises
+/// OnPauseClicked unless the pause is blocked. The buttons carry no handler of their own, so their
+/// pointer events reach this component on the canvas.
 /// </summary>
 public class TouchControls : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
@@ -35,8 +36,9 @@ public class TouchControls : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     }
 
     /// <summary>
-    /// The name of the button under the finger: the child of this object that holds the object the
-    /// press hit (the hit may be an image or text inside the button).
+    /// The name of the button under the finger: the object directly under this canvas or under its
+    /// "Touch Controlls" that holds the object the press hit (the hit may be an image or text inside
+    /// the button).
     /// </summary>
     private string ButtonName(PointerEventData data)
     {
@@ -47,12 +49,12 @@ public class TouchControls : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         }
 
         Transform button = hit.transform;
-        while (button.parent != null && button.parent != transform)
+        while (button.parent != null && button.parent != transform && button.parent.name != "Touch Controlls")
         {
             button = button.parent;
         }
 
-        return button.parent == transform ? button.name : string.Empty;
+        return button.parent != null ? button.name : string.Empty;
     }
 
     public void OnPointerDown(PointerEventData data)
@@ -91,7 +93,7 @@ public class TouchControls : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
             case "Fire":
                 OnFireUp();
                 break;
-            case "Pause":
+            case "PauseButton":
                 if (!PauseBlocked)
                 {
                     OnPauseClicked();

@@ -168,15 +168,17 @@ public class TownTests : GameTest
     public void PauseMenuOpensClosesShowsTalentsAndExits()
     {
         Town(15, ("Tickets", 2));
-        Run("touch Pause up", "frames 2");
+        Run("touch PauseButton up", "frames 2");
         Assert.Equal(0, Time.timeScale);
         Assert.False(Find("UI/HPMPEXP").activeSelf);
         Assert.Equal("02", Get<Text>("UI/Pause/Interface/Ticket/Text").text);
         Assert.True(Find("UI/Pause/Interface/BossKey_1").activeSelf);
         Assert.False(Find("UI/Pause/Interface/BossKey_2").activeSelf);
-        Run("click UI/Pause/Interface/Resume", "frames 2");
+        Run("touch PauseButton up", "frames 2");
         Assert.Equal(1, Time.timeScale);
         Assert.True(Find("UI/HPMPEXP").activeSelf);
+        Assert.True(Find("UI/Touch Controlls").activeSelf);
+        Assert.False(Find("UI/Pause/Interface").activeSelf);
 
         Run("tap escape", "frames 2");
         Assert.Equal(0, Time.timeScale);
@@ -186,8 +188,9 @@ public class TownTests : GameTest
         Run("tap escape", "frames 2");
         Run("click UI/Pause/Interface/Talents");
         Assert.True(Find("UI/Pause/SkillsMenu").activeSelf);
-        Run("click UI/Pause/SkillsMenu/Back");
+        Run("touch PauseButton up");
         Assert.True(Find("UI/Pause/Interface").activeSelf);
+        Assert.Equal(0, Time.timeScale);
         Run("click UI/Pause/Interface/Exit", "frames 2");
         Assert.Contains("scene 1 loaded", Output.ToString());
         Assert.Equal(1, Time.timeScale);
