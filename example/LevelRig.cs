@@ -36,16 +36,17 @@ public static partial class Scenes
 
         Sounds(Add<SoundManager>(Obj("SoundManager")));
 
-        rig.Camera = Obj("Main Camera", null, 2, 1);
+        // The quake shakes its own local position, and the camera under it with it.
+        GameObject quake = Obj("Earthquake");
+        Add<AudioSource>(quake, a => { a.clip = Clip("earthquake", 2); a.loop = true; a.playOnAwake = false; });
+        Add<Earthquake>(quake);
+        rig.Camera = Obj("Main Camera", quake.transform, 2, 1);
         rig.Camera.tag = "MainCamera";
         rig.Camera.transform.position = new Vector3(2, 1, -10);
         Add<Camera>(rig.Camera);
         Add<CameraFollow>(rig.Camera);
         Add<tk2dCamera>(rig.Camera);
         Add<FPSCounter>(rig.Camera);
-        GameObject quake = Obj("Earthquake");
-        Add<AudioSource>(quake).clip = Clip("earthquake", 2);
-        Add<Earthquake>(quake);
 
         GameObject floatingText = Prefab(Obj("FloatingText"));
         Add<FloatingText>(floatingText);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps the camera centred on the target (the object tagged "Player" when none is set), never
-/// lower than minY.
+/// lower than minY, in its parent's space: the shake of the "Earthquake" parent adds on.
 /// </summary>
 public class CameraFollow : MonoBehaviour
 {
@@ -29,9 +29,9 @@ public class CameraFollow : MonoBehaviour
         }
 
         // The camera keeps its own z; only x and y follow the target.
-        Vector3 position = _transform.position;
+        Vector3 position = _transform.localPosition;
         position.x = target.position.x;
         position.y = Mathf.Max(target.position.y, minY);
-        _transform.position = position;
+        _transform.localPosition = position;
     }
 }

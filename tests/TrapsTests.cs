@@ -108,6 +108,7 @@ public class TrapsTests : GameTest
         Run("frames 30");
         Assert.True(Active("StalactitePool") > 0 && Active("RocksPool") > 0);
         Vector3 shake = Find("Earthquake").transform.position;
+        Assert.Equal(Wizard.transform.position.x + shake.x, Find("Earthquake/Main Camera").transform.position.x, 4);
         Run("frames 1");
         Assert.NotEqual(shake, Find("Earthquake").transform.position);
 
