@@ -171,6 +171,7 @@ public class TrapsTests : GameTest
         foreach (string item in new[] { "Ticket", "BossKey1", "BossKey2", "BossKey3" }) sum += Find(item + "(Clone)").transform.position.x;
         Assert.Equal(84 + 86 + 88 + 90, sum);
         Assert.Equal(4, Find("Column").transform.childCount);
+        Assert.Equal(1, Get<SpriteRenderer>("Column/New Game Object(Clone)").bounds.size.y, 3);
         Assert.NotEqual(0.35f, Get<SpriteRenderer>("Torch").color.a);
         Assert.Equal(0.35f, Get<SpriteRenderer>("Torch2").color.a);
         Assert.Equal(3, Get<ParticleSystem>("Torch/Sparks").renderer.sortingOrder);

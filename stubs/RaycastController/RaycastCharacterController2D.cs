@@ -323,7 +323,7 @@ public class RaycastCharacterController2D : MonoBehaviour
                 parentBeforeRide = transform.parent;
                 riding = true;
             }
-            SetParentKeepingScale(parent);
+            transform.SetParent(parent);
         }
     }
 
@@ -334,23 +334,8 @@ public class RaycastCharacterController2D : MonoBehaviour
             return;
         }
         riding = false;
-        SetParentKeepingScale(parentBeforeRide);
+        transform.SetParent(parentBeforeRide);
         parentBeforeRide = null;
-    }
-
-    /// <summary>
-    /// Changes the parent keeping the world position and the world scale, so riding a scaled
-    /// platform does not stretch the character.
-    /// </summary>
-    private void SetParentKeepingScale(Transform parent)
-    {
-        Vector3 worldScale = transform.lossyScale;
-        transform.SetParent(parent);
-        Vector3 parentScale = parent != null ? parent.lossyScale : new Vector3(1f, 1f, 1f);
-        transform.localScale = new Vector3(
-            parentScale.x != 0f ? worldScale.x / parentScale.x : worldScale.x,
-            parentScale.y != 0f ? worldScale.y / parentScale.y : worldScale.y,
-            parentScale.z != 0f ? worldScale.z / parentScale.z : worldScale.z);
     }
 
     /// <summary>

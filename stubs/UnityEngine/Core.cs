@@ -367,16 +367,18 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Keeps the world position, as Unity does.</summary>
+        /// <summary>Keeps the world position and the world scale, as Unity does.</summary>
         public void SetParent(Transform newParent)
         {
             if (_parent == newParent) return;
             bool was = gameObject.activeInHierarchy;
-            Vector3 world = position;
+            Vector3 world = position, scale = lossyScale;
             if (_parent != null) _parent.children.Remove(this);
             _parent = newParent;
             if (_parent != null) _parent.children.Add(this);
             position = world;
+            Vector3 s = _parent == null ? Vector3.one : _parent.lossyScale;
+            localScale = new Vector3(s.x == 0 ? scale.x : scale.x / s.x, s.y == 0 ? scale.y : scale.y / s.y, s.z == 0 ? scale.z : scale.z / s.z);
             if (was != gameObject.activeInHierarchy) Host.ActivationChanged(gameObject);
         }
 

@@ -595,6 +595,7 @@ namespace UnityEngine
                 GameObject cgo = CloneTree(child.gameObject, map);
                 cgo.transform.SetParent(t);
                 cgo.transform.localPosition = child.localPosition;
+                cgo.transform.localScale = child.localScale;
             }
             return go;
         }
