@@ -54,7 +54,8 @@ public static partial class Scenes
         Sprite(Obj("WizardsHat"));
         GameObject map = Obj("Map");
         Sprite(map, 20, 12);
-        Add<Animator>(map).AddClipEvent(null, 0, 10, "AnimationRestart");
+        // The map's animation loops; FadeMap fades it at each restart.
+        Add<Animator>(map).AddClipEvent(null, 0, 10, "AnimationRestart", 10);
         Add<FadeMap>(map);
         Add<ImageFader>(Image("MapFade", canvas).gameObject);
     }

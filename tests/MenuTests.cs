@@ -31,7 +31,9 @@ public class MenuTests : GameTest
         Run("click Canvas/MainMenu/Continue", "click Canvas/StageSelect/Stage1", "click Canvas/LevelSelect_1/Level1", "frames 1");
         Assert.Contains("scene 2 loaded", Output.ToString());
 
-        Run("load 0", "frames 1", "click Canvas/MainMenu/Exit");
+        Run("load 0", "frames 1320");
+        Assert.True(Get<Image>("MapFade").color.a > 0);
+        Run("click Canvas/MainMenu/Exit");
         Assert.True(Host.QuitRequested);
     }
 

@@ -2,7 +2,8 @@
 // playback mode. There are no clips to play; instead the host gives an animator clip events of the
 // form "when the int parameter P becomes V (or when the animator is enabled), after T seconds of its
 // own time (× speed; paused while disabled, in playback mode or at speed 0), call method M on its
-// object's scripts", standing in for the animation events of the clips the scenes would hold.
+// object's scripts" (a looping clip calls it again every clip length), standing in for the animation
+// events of the clips the scenes would hold.
 using System;
 using System.Collections.Generic;
 
@@ -18,6 +19,7 @@ namespace UnityEngine
             public int Value;
             public float Seconds;
             public string Method;
+            public float Loop;
         }
 
         // A clip event under way: seconds of the animator's own time left before it fires.
@@ -64,14 +66,16 @@ namespace UnityEngine
         }
 
         // The host's way to give this animator a clip: when the int parameter becomes value (or, with
-        // parameter null, when the animator is enabled), after seconds call method on the object's scripts.
-        public void AddClipEvent(string parameter, int value, float seconds, string method)
+        // parameter null, when the animator is enabled), after seconds call method on the object's scripts;
+        // a clip that loops (loopLength above 0) calls it again every loopLength seconds.
+        public void AddClipEvent(string parameter, int value, float seconds, string method, float loopLength = 0)
         {
             ClipEvent clip = new ClipEvent();
             clip.Parameter = parameter;
             clip.Value = value;
             clip.Seconds = seconds;
             clip.Method = method;
+            clip.Loop = loopLength;
             ClipEvents.Add(clip);
         }
 
@@ -169,7 +173,14 @@ namespace UnityEngine
                 {
                     break;
                 }
-                m_Timers.Remove(due);
+                if (due.Event.Loop > 0f)
+                {
+                    due.Left += due.Event.Loop;
+                }
+                else
+                {
+                    m_Timers.Remove(due);
+                }
                 Host.SendToScripts(gameObject, due.Event.Method, null);
             }
         }
