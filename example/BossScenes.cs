@@ -123,7 +123,7 @@ public static partial class Scenes
         Add<AudioSource>(go).clip = Clip(name);
         return Add<T>(go, e =>
         {
-            e.levelTable = Enumerable.Repeat(1, 16).ToArray();
+            e.levelTable = Enumerable.Range(1, 16).ToArray();
             e.FloorLayer = FloorMask;
             e.ThisIsBoss = true;
             init(e);

@@ -66,7 +66,7 @@ public static partial class Scenes
         hitBox.SetActive(hittable);
         return Sounds(Add<T>(go, e =>
         {
-            e.levelTable = Enumerable.Repeat(1, 16).ToArray();
+            e.levelTable = Enumerable.Range(1, 16).ToArray();
             e.FloorLayer = FloorMask;
             e.SeeDistance = 6;
             if (e is EnemyAI ai) ai.PatrolDistanceLeft = ai.PatrolDistanceRight = ai.HeardDistance = 3;

@@ -20,10 +20,10 @@ public class BossTests : GameTest
         Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<SmallBug>().Select(b => b.PoisonDamage).Distinct().Count());
         Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Stal>());
 
-        Get<Boss2_AI>("Boss").TakeDamage(150);
+        Get<Boss2_AI>("Boss").TakeDamage(270);
         Run("frames 60");
         Assert.Equal(0.25f, BossBar(), 2);
-        Get<Boss2_AI>("Boss").TakeDamage(50);
+        Get<Boss2_AI>("Boss").TakeDamage(90);
         Run("frames 410");
         Assert.DoesNotContain("scene 7 loaded", Output.ToString());
         Run("frames 410");
@@ -41,7 +41,7 @@ public class BossTests : GameTest
         Run("frames 60");
         Assert.Equal(1f, BossBar());
         Assert.True(Until(() => Get<RaycastCharacterController2D>("Character").IsStunned(), 300));
-        Get<Boss2_AI>("Boss").TakeDamage(100);
+        Get<Boss2_AI>("Boss").TakeDamage(180);
         Run("frames 60");
         Assert.Equal(0.5f, BossBar(), 2);
     }
@@ -60,7 +60,7 @@ public class BossTests : GameTest
         Assert.True(Until(() => Get<RaycastCharacterController2D>("Character").IsStunned(), 900));
         Assert.True(Until(() => boss.position.x != appeared, 1500));
 
-        Get<Boss3_AI>("Boss/Sprite").TakeDamage(1000);
+        Get<Boss3_AI>("Boss/Sprite").TakeDamage(1200);
         Run("frames 820");
         Assert.Contains("scene 17 loaded", Output.ToString());
         Assert.Equal(1 << 15, PlayerPrefs.GetInt("doors") & (3 << 14));
@@ -91,7 +91,7 @@ public class BossTests : GameTest
     [Fact]
     public void Boss4ShieldsSummonsMirrorsComesBackWhenTheyDieAndItsDeathLoadsTheCredits()
     {
-        Begin();
+        Begin(("AttackSP", 20));
         Run("load 21", "frames 750");
         Boss4_AI boss = Get<Boss4_AI>("Boss/Sprite");
         boss.TakeDamage(100);
@@ -111,7 +111,7 @@ public class BossTests : GameTest
         boss.TakeDamage(100);
         Run("frames 30");
         Assert.True(BossBar() < 1);
-        boss.TakeDamage(100);
+        boss.TakeDamage(800);
         Run("frames 1");
         Assert.True(Find("Boss/Explosion").activeSelf);
         Assert.NotEqual(Vector3.zero, Find("Earthquake").transform.localPosition);

@@ -89,6 +89,16 @@ public class LevelTests : GameTest
         Assert.NotEqual(money.ToString("$0000000000"), Get<Text>("UI/Money").text);
         Run("frames 60");
         Assert.Equal(money.ToString("$0000000000"), Get<Text>("UI/Money").text);
+
+        // The same bug in stage 3 (level 9 of its table) is tougher and pays more.
+        Run("load 12", "frames 1");
+        Place(13, frames: 5);
+        Run("down x", "frames 120", "up x");
+        Assert.True(Find("Bug").activeSelf);
+        Run("down x", "frames 240", "up x");
+        Assert.False(Find("Bug").activeSelf);
+        Assert.Equal(50 + 130, Wizard.Exp);
+        Assert.InRange(Wizard.inventory.Money - money, 1134, 1386);
     }
 
     [Fact]
