@@ -95,9 +95,13 @@ public static class Program
             output.WriteLine("  " + c.GetType().Name);
             foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
                 output.WriteLine("    " + f.Name + " = " + Format(f.GetValue(c)));
-            foreach (PropertyInfo p in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                if (p.CanRead && p.GetIndexParameters().Length == 0 && p.PropertyType != typeof(RectTransform))
+            // Properties of the component's own classes and of the engine's classes below Component.
+            foreach (PropertyInfo p in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+                if (p.CanRead && p.GetIndexParameters().Length == 0 && p.PropertyType != typeof(RectTransform)
+                    && p.DeclaringType.IsSubclassOf(typeof(Component)))
                     output.WriteLine("    " + p.Name + " = " + Format(p.GetValue(c)));
+            if (c is Animator animator)
+                foreach (string parameter in animator.ParameterValues()) output.WriteLine("    " + parameter);
         }
     }
 

@@ -98,6 +98,19 @@ namespace UnityEngine
             return Ints.TryGetValue(name, out value) ? value : 0;
         }
 
+        // The host's way to show the int and bool parameters set so far, "name = value" each.
+        public IEnumerable<string> ParameterValues()
+        {
+            foreach (KeyValuePair<string, int> p in Ints)
+            {
+                yield return p.Key + " = " + p.Value;
+            }
+            foreach (KeyValuePair<string, bool> p in Bools)
+            {
+                yield return p.Key + " = " + p.Value;
+            }
+        }
+
         public void SetBool(string name, bool value)
         {
             Bools[name] = value;
