@@ -44,7 +44,7 @@ public class BackAndForthPlatform2D : Platform2D
 
 		// Scales with speed: speed 4 gives 2.5 units, speed 2 gives 1.25, so the stopping sound
 		// starts about the same time before each halt.
-		stoppingDistance = 2.5f * (speed/4); //Hardcoded ish.
+		stoppingDistance = 2.5f * (Mathf.Abs(speed)/4); //Hardcoded ish.
 		
 		switch (startDirection)
 		{

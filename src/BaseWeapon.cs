@@ -9,8 +9,8 @@ public class BaseWeapon : MonoBehaviour
     public float ManaCost = 10f;
     // Where the shot appears, from the centre of the character's sprite, x towards the facing side.
     public Vector2 SpawnOffset = new Vector2(1f, 0f);
-    // A level-up animation can cut an attack short, and then its end event never comes; after this
-    // many seconds the weapon may fire again anyway.
+    // A shot fired while the level-up animation plays starts no attack animation, so no end event
+    // comes; after this many seconds the weapon may fire again anyway.
     public float AttackTimeout = 2f;
 
     private Character character;

@@ -187,6 +187,9 @@ public class Boss2_AI : EnemyAI
 
         _animator.SetInteger("State", 3);
         yield return new WaitForSeconds(5.0f);
+        // A boss killed during the pause keeps its death animation.
+        if (state == State.Death)
+            yield break;
         _animator.SetInteger("State", 0);
         timeBeforeRoll = TimeBeforeRoll;
         rollAttack = false;

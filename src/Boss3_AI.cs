@@ -86,8 +86,7 @@ public class Boss3_AI : Enemy
         if (state == State.Death)
             return;
         
-        // Each point counts down its own reuse delay, but nothing in this file sets a delay above
-        // zero.
+        // Each point counts down its own reuse delay, set when the boss teleports to it.
         for (int i = 0; i < teleportPoints.Length; i++) {
             if (teleportPoints[i].reuseDelay > 0)
                 teleportPoints[i].reuseDelay -= Time.deltaTime;
@@ -139,18 +138,22 @@ public class Boss3_AI : Enemy
         teleportationInProgress = true;
         _collider.enabled = false;
 
-        // The int overload of Random.Range excludes the upper bound, so the last point is never
-        // the first pick. It can only be reached by stepping past points that are still cooling
-        // down.
-        targetPoint = UnityEngine.Random.Range(0, teleportPoints.Length - 1);
-        while (teleportPoints[targetPoint].reuseDelay > 0 && targetPoint != teleportPoints.Length)
+        // The int overload of Random.Range excludes the upper bound, so any point can be the
+        // first pick; a point still cooling down is stepped past.
+        targetPoint = UnityEngine.Random.Range(0, teleportPoints.Length);
+        while (targetPoint < teleportPoints.Length && teleportPoints[targetPoint].reuseDelay > 0)
             targetPoint++;
         
-        // When every later point is cooling down, no animation starts and teleportationInProgress
-        // stays true.
+        // When every later point is cooling down, no animation starts and the boss stays, to try
+        // again on the next frame.
         if (targetPoint < teleportPoints.Length) {
+            teleportPoints[targetPoint].reuseDelay = UnityEngine.Random.Range(TPReuseDelayMin, TPReuseDelayMax);
             _animator.SetInteger("State", 2);
             _audioSource.PlayOneShot(Collapse);
+        }
+        else {
+            _collider.enabled = true;
+            teleportationInProgress = false;
         }
     }
 

@@ -114,6 +114,7 @@ public class Bug : EnemyAI
                     _animator.speed = 1;
 
                     _character.TakeDamage(UnityEngine.Random.Range(damageMin, damageMax), true, true, false);
+                    coldown = cooldownTime;
                     // The stun reuses the melee hit. The stun timer is only reset by the animation
                     // event, so a stun cannot repeat until that event fires.
                     if (timeBeforeStun <= 0) {

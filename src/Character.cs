@@ -668,9 +668,7 @@ public class Character : MonoBehaviour
                     float halfWidth = _renderer.bounds.max.x - _renderer.bounds.center.x;
 
                     Vector2 rayStart = new Vector2(_renderer.bounds.center.x, _renderer.bounds.max.y);
-                    // Unlike the other rays, this one has no layer mask, so any collider can stop
-                    // a rightward push at head height.
-                    RaycastHit2D hit = Physics2D.Raycast(rayStart, new Vector2(1, 0), halfWidth + tx);
+                    RaycastHit2D hit = Physics2D.Raycast(rayStart, new Vector2(1, 0), halfWidth + tx, FloorLayer);
                     if (hit)
                     {
                         tx = hit.distance - halfWidth;
@@ -868,6 +866,7 @@ public class Character : MonoBehaviour
         SoundManager.Instance.AfterTeleport();
 
         _transform.position = new Vector3(target.x, target.y, _transform.position.z);
+        teleportAnimDone = false;
         _teleportAnim.StartAnimation();
 
         yield return new WaitForSeconds(0.3f);
@@ -881,8 +880,6 @@ public class Character : MonoBehaviour
         c.a = 1;
         _renderer.color = c;
 
-        // teleportAnimDone is not cleared before the second animation starts. If the first
-        // completion has already set it, this wait does not hold.
         while (!teleportAnimDone)
         {
             yield return new WaitForEndOfFrame();

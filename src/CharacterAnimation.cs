@@ -134,8 +134,8 @@ public class CharacterAnimation : MonoBehaviour
 
         shootAnimation = true; 
         currentState = CharState.ATTACK;
-        // Multiplies the current speed; OnEndAttack resets it to 1, so an attack that never
-        // reaches its end event leaves the speed scaled.
+        // Multiplies the current speed; OnEndAttack (or a level-up cutting the attack short)
+        // resets it to 1.
         animator.speed = animator.speed * character.GetState(CharacterAttribute.AttackSpeed);
     }
 
@@ -152,7 +152,9 @@ public class CharacterAnimation : MonoBehaviour
     public void LvlUp()
     {
         lvlUpAnimation = true;
-        shootAnimation = false;
+        // An attack cut short by the level-up ends here, as its end event won't come.
+        if (shootAnimation)
+            OnEndAttack();
         currentState = CharState.LVLUP;
     }
 

@@ -127,6 +127,7 @@ public class CharacterMobileInput : RaycastCharacterInput
 		// Outputs are cleared each frame so they reflect only this frame's input.
 		jumpButtonHeld = false;
 		jumpButtonDown = false;
+		swimButtonDown = false;
 		dropFromPlatform = false;
 		x = 0;
 		y = 0;

@@ -28,12 +28,12 @@ public class CharacterPhysicsRaycast : MonoBehaviour
 
     private void Update () 
     {
-        // Velocity starts from zero every frame, so any horizontal motion set elsewhere on the
-        // Rigidbody is overwritten.
-        Vector2 velocity = new Vector2(0, 0);
+        // Horizontal velocity starts from zero every frame, so any horizontal motion set elsewhere
+        // on the Rigidbody is overwritten; gravity adds to the fall speed up to MaxFallSpeed.
+        Vector2 velocity = new Vector2(0, _rigidbody.velocity.y);
         velocity.y -= Gravity * Time.deltaTime;
 
-        if(velocity.y < MaxFallSpeed)
+        if(velocity.y < -MaxFallSpeed)
         {
             velocity.y = -MaxFallSpeed;
         }

@@ -96,7 +96,7 @@ public class DropAI : EnemyAI
 		{
 			float step = FallSpeed * Time.deltaTime;
 			float halfHeight = _renderer.bounds.center.y - _renderer.bounds.min.y;
-			RaycastHit2D hit = Physics2D.Raycast(_renderer.bounds.center, new Vector2(0, -1), step + skin, FloorLayer);
+			RaycastHit2D hit = Physics2D.Raycast(_renderer.bounds.center, new Vector2(0, -1), step + halfHeight + skin, FloorLayer);
 			if (hit)
 			{
 				// Shortens the last step so the sprite stops on the floor instead of sinking into

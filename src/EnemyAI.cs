@@ -112,12 +112,12 @@ public class EnemyAI : Enemy {
 
 		if (direction == -1) {
 			// Distance is measured from the start point in any direction, so a slope or a push
-			// also counts toward the limit.
-			if (Vector2.Distance(_transform.position, startPosition) > PatrolDistanceLeft) {
+			// also counts toward the limit; each limit holds on its own side of the start point.
+			if (_transform.position.x < startPosition.x && Vector2.Distance(_transform.position, startPosition) > PatrolDistanceLeft) {
 				SwapDirection();
 			}
 		}else{
-			if (Vector2.Distance(_transform.position, startPosition) > PatrolDistanceRight) {
+			if (_transform.position.x > startPosition.x && Vector2.Distance(_transform.position, startPosition) > PatrolDistanceRight) {
 				SwapDirection();
 			}
 		}

@@ -56,8 +56,8 @@ public class EnemyPathfindingAI : Enemy {
 		if(!p.error) {		// Проверка на ошибки
 			path = p;		// Кэший нового пути
 			// Waypoint 0 is the enemy's own position, so following starts at index 1. A path with
-			// a single point ends on the next UpdateMovement.
-			currentWaypoint = 1;	// На пути 0 - позиция врага, потому переходим к точке 1
+			// a single point starts at that point and ends on the next UpdateMovement.
+			currentWaypoint = Mathf.Min(1, p.vectorPath.Count - 1);	// На пути 0 - позиция врага, потому переходим к точке 1
 		}else{
 			Debug.Log("Error path finding !");
 		}

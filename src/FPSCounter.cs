@@ -36,9 +36,8 @@ public class FPSCounter : MonoBehaviour {
     void Update() {
 
         timeLeft -= Time.unscaledDeltaTime;
-        // timeScale / deltaTime gives real frames per second even in slow motion; at timeScale 0
-        // this is 0 / 0.
-        accum += Time.timeScale / Time.deltaTime;
+        // 1 / unscaledDeltaTime gives real frames per second even in slow motion or paused.
+        accum += 1 / Time.unscaledDeltaTime;
         ++frames;
    
         // After 0.5 s with 30 frames summing 1800, fps shows 60.

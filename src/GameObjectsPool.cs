@@ -39,11 +39,11 @@ public class GameObjectsPool : MonoBehaviour {
             return obj;
         } else {
             if ( CanGrow ) {
-                // A grown object keeps the prefab position and the given x, y are not applied.
                 GameObject obj = (GameObject)Instantiate(GameObjectPrefab);
                 obj.GetComponent<PooledObject>().Pool = this;
                 obj.GetComponent<PooledObject>().Spawn();
                 obj.transform.parent = transform;
+                obj.transform.position = new Vector3(x, y, obj.transform.position.z);
                 return obj;
             }
         }

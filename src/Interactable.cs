@@ -70,6 +70,7 @@ public abstract class Interactable : MonoBehaviour {
 		if (fk != null && fk.isDead) {
 			OnExit(null);
 			this.fk = null;
+			_input.OnUse -= OnUseButtonEx;
 		}
 
 		if(UseButton && FixedXButtonPos && UseButton.activeSelf) {

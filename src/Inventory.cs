@@ -188,8 +188,6 @@ public class Inventory : MonoBehaviour {
 			Load();
 		}
 		
-		// Reloads the saved flags, so doors unlocked since the last Save read as locked here.
-		DoorFlags = PlayerPrefs.GetInt("doors", 0)|1;
 		return (DoorFlags >> (Level - 2) & 1) == 1;
 	}
 

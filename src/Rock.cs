@@ -21,8 +21,8 @@ public class Rock : MonoBehaviour
 		_transform = transform;
 		_po = GetComponent<PooledObject>();
 		_renderer = GetComponent<SpriteRenderer>();
-		// Random.Range with ints excludes the max, so the last texture is never picked.
-		_renderer.sprite = Textures[Random.Range(0, Textures.Length - 1)];
+		// Random.Range with ints excludes the max, so any texture can be picked.
+		_renderer.sprite = Textures[Random.Range(0, Textures.Length)];
 
 		halfSprite = _renderer.bounds.center.y - _renderer.bounds.min.y;
 		fallSpeed = Random.Range(MinFallSpeed, MaxFallSpeed);

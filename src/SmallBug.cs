@@ -13,6 +13,7 @@ public class SmallBug : EnemyAI
     public float DetonateTimer = 2;
     public float DamageRadius = 6;
     private bool detonate;
+    private bool exploded;
     private Color baseColor;
     private PooledObject _pooledObject;
     private AudioSource _audioSource;
@@ -26,11 +27,13 @@ public class SmallBug : EnemyAI
 
         _pooledObject = GetComponent<PooledObject>();
         _audioSource = GetComponent<AudioSource>();
+        baseColor = _renderer.color;
     }
 
     public void Reset()
     {
         detonate = false;
+        exploded = false;
         _animator.SetInteger("State", 0);
         AIInit();
         _renderer.color = baseColor;
@@ -78,7 +81,8 @@ public class SmallBug : EnemyAI
 
         bool phase = true;
         float blinkDelay = 0.25f;
-        while (blinkDelay > 0)
+        // A hit that blows the bug up ends the fuse.
+        while (blinkDelay > 0 && !exploded)
         {
             if (phase)
                 _renderer.color = blinkColor;
@@ -93,6 +97,9 @@ public class SmallBug : EnemyAI
             // times deltaTime per blink.
             blinkDelay -= 5*((1 / DetonateTimer)*Time.deltaTime);
         }
+        if (exploded)
+            yield break;
+        exploded = true;
         _audioSource.PlayOneShot(explodeSound);
         if (PoisonDamage)
             _animator.SetInteger("State", 11);
@@ -192,11 +199,14 @@ public class SmallBug : EnemyAI
     }
 
     /// <summary>
-    /// Any hit detonates at once with no fuse. Returning false stops the base TakeDamage, so
-    /// health, loot and experience never apply.
+    /// Any hit detonates at once with no fuse, unless the bug has already exploded. Returning
+    /// false stops the base TakeDamage, so health, loot and experience never apply.
     /// </summary>
     protected override bool OnTakeDamage(float amount)
     {
+        if (exploded) return false;
+        exploded = true;
+
         if (_audioSource.isPlaying) _audioSource.Stop();
         _animator.SetInteger("State", 0);
         _animator.speed = 1;

@@ -77,6 +77,12 @@ public class SmoothedProgressBar : MonoBehaviour {
         blinkTimer -= Time.unscaledDeltaTime;
       }
     }
+    else if (!phase)
+    {
+      // Leaving the blink while the blink colour shows puts the old colour back.
+      image.color = oldColor;
+      phase = true;
+    }
   }
 
   public void SetMaxValue(float maxValue, float value = 0, bool setCurrent = false)

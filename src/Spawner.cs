@@ -29,7 +29,7 @@ public class Spawner : MonoBehaviour {
 
 		for (int i = 0; i < spawnPoints.Length; i++) {
 			// случайный объект
-			int prevIndex = Random.Range(0, Objects.Length - 1);
+			int prevIndex = Random.Range(0, Objects.Length);
 			int index = prevIndex;
 			while (true) {
 				// если объект не был заспавлен

@@ -23,13 +23,14 @@ public class SpriteTiling : MonoBehaviour {
 		Animator anim = GetComponent<Animator>();
 		if (anim!=null) {
 			Animator dummyAnim = dummyObj.AddComponent<Animator>();
+			dummyAnim.runtimeAnimatorController = anim.runtimeAnimatorController;
 		}
 
 		//tiling sprite
 		GameObject obj;
-		// Starts at 1 because the dummy itself is the first tile; a sprite 4 units tall after
+		// Starts at 1 because the dummy itself is the first tile; a sprite 4 tiles tall after
 		// rounding makes 3 copies below it.
-		for (int i = 1, sprCount = (int)Mathf.Round(spriteRenderer.bounds.size.y); i < sprCount; i++) {
+		for (int i = 1, sprCount = (int)Mathf.Round(spriteRenderer.bounds.size.y / scale.y); i < sprCount; i++) {
 			obj = Instantiate(dummyObj) as GameObject;
 			obj.transform.position = transform.position - new Vector3(0, scale.y, 0) * i;
 			obj.transform.parent = transform;

@@ -30,8 +30,8 @@ public class Stal : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        // These tags pass through without stopping the stalactite.
-        if (other.CompareTag("DontStopProjectiles") || other.CompareTag("Enemy"))
+        // These tags pass through without stopping the stalactite; once stopped, it hits nothing more.
+        if (other.CompareTag("DontStopProjectiles") || other.CompareTag("Enemy") || speed.y == 0)
             return;
 
         speed.y = 0;

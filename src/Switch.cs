@@ -47,12 +47,12 @@ public class Switch : Interactable {
         
 		IsOn = StartState;
 
-        // A stored value overrides StartState; if the lever was already flipped, its use button is
-        // removed so a one-way lever cannot be used twice.
+        // A stored value overrides StartState; if a one-way lever was already flipped, its use
+        // button is removed so it cannot be used twice.
         if (Variable != null)
         {
             IsOn = Variable.Value;
-            if (IsOn != StartState)
+            if (IsOn != StartState && !CanBeOff)
             {
                 UseButton.SetActive(false);
                 UseButton = null;

@@ -30,7 +30,7 @@ public class UpAndDownPlatform2D : Platform2D
         audioSource = GetComponent<AudioSource>();
         // Braking starts this far from a stop and scales with speed: speed 4 gives 2.5 units,
         // speed 8 gives 5.
-        stoppingDistance = 2.5f * (speed / 4);
+        stoppingDistance = 2.5f * (Mathf.Abs(speed) / 4);
 
 
         // The chosen start direction sets the sign of speed, whatever sign was entered.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,6 +26,7 @@ public class BossTests : GameTest
         Assert.Equal(0.25f, BossBar(), 2);
         Get<Boss2_AI>("Boss").TakeDamage(90);
         Run("frames 410");
+        Assert.Equal(4, Get<Animator>("Boss").GetInteger("State"));
         Assert.DoesNotContain("scene 7 loaded", Output.ToString());
         Run("frames 410");
         Assert.Contains("scene 7 loaded", Output.ToString());
@@ -64,6 +66,21 @@ public class BossTests : GameTest
         Run("frames 820");
         Assert.Contains("scene 17 loaded", Output.ToString());
         Assert.Equal(1 << 15, PlayerPrefs.GetInt("doors") & (3 << 14));
+    }
+
+    [Fact]
+    public void Boss3TeleportsToEachPointBeforeReusingOne()
+    {
+        Begin(("HealthSP", 50));
+        Run("load 16", "set Boss/Sprite Boss3_AI.TeleportMinTime 1", "set Boss/Sprite Boss3_AI.TeleportMaxTime 1");
+        List<float> points = new List<float>();
+        Until(() =>
+        {
+            float x = Find("Boss").transform.position.x;
+            if (Get<Animator>("Boss/Sprite").GetInteger("State") == 1 && (points.Count == 0 || points[points.Count - 1] != x)) points.Add(x);
+            return points.Count == 3;
+        }, 900);
+        Assert.Equal(new[] { 12f, 18f, 26f }, points.OrderBy(x => x));
     }
 
     [Fact]

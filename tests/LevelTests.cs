@@ -109,8 +109,14 @@ public class LevelTests : GameTest
         Run("frames 60");
         Assert.Equal(4, Find("DropAI").transform.position.y);
         Place(57.5f, 1.5f, frames: 5);
-        Run("frames 180");
+        float lowest = 4;
+        for (int i = 0; i < 180; i++)
+        {
+            Run("frames 1");
+            lowest = Math.Min(lowest, Find("DropAI").transform.position.y);
+        }
         Assert.Equal(1, Find("DropAI").transform.position.y, 1);
+        Assert.True(lowest > 0.95f);
         Assert.True(Find("DropAI/HitBox").activeSelf);
         Place(51, frames: 5);
         float health = Wizard.Health;
@@ -135,6 +141,40 @@ public class LevelTests : GameTest
         Run("frames 120");
         Assert.True(Find("ShadowWizardAI/HitBox").activeSelf);
         Assert.True(Wizard.Health < health);
+    }
+
+    [Fact]
+    public void BugPatrolsToEachOfItsLimits()
+    {
+        Level(2);
+        Run("set Bug Bug.PatrolDistanceLeft 1", "set Bug Bug.PatrolDistanceRight 2");
+        Assert.True(Until(() => Find("Bug").transform.position.x > 21.5f, 900));
+        Assert.True(Until(() => Find("Bug").transform.position.x < 19.5f, 120));
+    }
+
+    [Fact]
+    public void ShotFromAGrownPoolStartsAtTheWizard()
+    {
+        Begin();
+        Run("load 2", "set PlayerFireballPool GameObjectsPool.InitialSize 1", "frames 2", "tap x", "frames 30", "tap x", "frames 1");
+        Assert.Equal(2, Find("PlayerFireballPool").transform.childCount);
+        Assert.All(Find("PlayerFireballPool").transform.Cast<Transform>(), t => Assert.True(t.position.x > 2.5f));
+    }
+
+    [Fact]
+    public void ShotSmallBugsExplodeOnceAndComeBackVisible()
+    {
+        PlayerPrefs.SetFloat("Health", 20);
+        Level(5);
+        Place(27, frames: 75);
+        Run("tap x", "frames 60");
+        Assert.False(Find("SmallBug").activeSelf);
+        Assert.InRange(Wizard.Health, 20 - 18 / 5f, 20 - 14 / 5f * (1 - 1 / 6f));
+
+        Place(38, frames: 2);
+        Run("tap x", "frames 60");
+        Assert.False(Find("PoisonBug").activeSelf);
+        Assert.Equal(1, Get<SpriteRenderer>("PoisonBug").color.a);
     }
 
     [Fact]
@@ -180,10 +220,11 @@ public class LevelTests : GameTest
     [Fact]
     public void ExpLevelsUpAndTheTalentsScreenSpendsThePoints()
     {
-        Level(2, ("AttackSP", 20), ("EXP", 40), ("CriticalRateSP", 89));
+        Level(2, ("AttackSP", 20), ("EXP", 40), ("CriticalRateSP", 89), ("CastSpeedSP", 10));
         Place(13, frames: 5);
         Run("down x", "frames 60", "up x");
         Assert.Equal(2, Wizard.Level);
+        Assert.Equal(1, Get<Animator>("Character/Sprite").speed);
         Assert.Equal(6, Wizard.SkillPoints);
         Assert.True(Find("UI/LevelUpMsg").activeSelf);
         Run("click UI/LvlUpBtn");
@@ -275,6 +316,12 @@ public class LevelTests : GameTest
         Run("frames 150");
         Assert.False(Wizard.IsInvul());
         Assert.True(Wizard.Health < 100 - 2 * 8.75f / 5);
+
+        // Back at the bug after its stun, its bites still wait out its attack cooldown.
+        Run("frames 60");
+        float health = Wizard.Health;
+        Place(19, 1.5f, frames: 30);
+        Assert.InRange(health - Wizard.Health, 2 * 8.75f / 5, 3 * 11.25f / 5);
     }
 
     [Fact]

@@ -58,6 +58,19 @@ public class TownTests : GameTest
     }
 
     [Fact]
+    public void LowHealthBarBlinksUntilABottleLiftsIt()
+    {
+        PlayerPrefs.SetFloat("Health", 10);
+        Town(8);
+        Run("set UI/HPMPEXP/HP SmoothedProgressBar.Blink true");
+        Image hp = Get<Image>("UI/HPMPEXP/HP");
+        Assert.True(Until(() => hp.color.a == 0, 30));
+        Place(9, frames: 60);
+        Assert.Equal(30, Wizard.Health);
+        Assert.Equal(Color.white, hp.color);
+    }
+
+    [Fact]
     public void BossDoorOpensWithTheThreePartsThenLoadsTheBoss()
     {
         Town(48, ("Keys", 3));
@@ -79,6 +92,11 @@ public class TownTests : GameTest
         Run("click SubLevelDoor/Canvas/UseButton", "frames 300");
         Assert.Contains("scene 4 loaded", Output.ToString());
         Assert.True(Get<BoolParam>("SubLevelParams(Clone)/FlameParam").Value);
+        // The lever on that param can still be turned back.
+        Place(32, frames: 2);
+        Run("click ParamSwitch/Canvas/UseButton");
+        Assert.False(Get<BoolParam>("SubLevelParams(Clone)/FlameParam").Value);
+        Run("click ParamSwitch/Canvas/UseButton");
         Run("load 3", "frames 2");
         Assert.True(Assert.Single(Object.FindObjectsOfType<BoolParam>(), p => p.name == "FlameParam").Value);
     }

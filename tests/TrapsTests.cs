@@ -1,5 +1,6 @@
 // Jobs 14 (traps), 15 (moving platforms) and 21 (scene helpers) in the traps scene (4), through the
 // start's commands.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -118,6 +119,20 @@ public class TrapsTests : GameTest
         Run("frames 200");
         Assert.Equal(shake, Find("Earthquake").transform.position);
         Assert.Equal(0, Active("StalactitePool") + Active("RocksPool"));
+    }
+
+    [Fact]
+    public void BrokenStalactiteHurtsNoMore()
+    {
+        Begin();
+        Run("load 4", "frames 2");
+        Place(47.2f, frames: 30);
+        Place(62, frames: 1);
+        Stal broken = null;
+        Until(() => (broken = Object.FindObjectsOfType<Stal>().FirstOrDefault(s => s.GetComponent<Animator>().GetInteger("State") % 2 == 1)) != null, 120);
+        Assert.Equal(100, Wizard.Health);
+        Place(broken.transform.position.x, frames: 2);
+        Assert.Equal(100, Wizard.Health);
     }
 
     private static int Active(string pool)

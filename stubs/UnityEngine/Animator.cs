@@ -3,7 +3,8 @@
 // form "when the int parameter P becomes V (or when the animator is enabled), after T seconds of its
 // own time (× speed; paused while disabled, in playback mode or at speed 0), call method M on its
 // object's scripts" (a looping clip calls it again every clip length), standing in for the animation
-// events of the clips the scenes would hold.
+// events of the clips the scenes would hold. Its controller (RuntimeAnimatorController) is those
+// clip events, shared with each animator it is given to.
 using System;
 using System.Collections.Generic;
 
@@ -44,6 +45,14 @@ namespace UnityEngine
 
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
         public float feetPivotActive { get { return m_FeetPivotActive; } set { m_FeetPivotActive = value; } }
+
+        // The controller is the clip events: given to another animator it shares them, as an asset is
+        // shared, and that animator's on-enable clips start.
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return new RuntimeAnimatorController(ClipEvents); }
+            set { m_ClipEvents = value != null ? value.Clips : null; StartClips(null, 0); }
+        }
 
         private Dictionary<string, int> Ints
         {
@@ -209,6 +218,17 @@ namespace UnityEngine
                     animator.Advance();
                 }
             }
+        }
+    }
+
+    // Stands in for an animator controller asset: the clip events of the animators that hold it.
+    public class RuntimeAnimatorController : Object
+    {
+        internal readonly List<Animator.ClipEvent> Clips;
+
+        internal RuntimeAnimatorController(List<Animator.ClipEvent> clips)
+        {
+            Clips = clips;
         }
     }
 }
